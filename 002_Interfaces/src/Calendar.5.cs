@@ -21,8 +21,8 @@ namespace Interfaces
 			// so index 0 gives currentNextMonth itself and index 9 gives nine days later.
 			selectedDate = currentNextMonth.AddDays(nextMonthDays.IndexOf(sender as Grid));
 
-			if (dateSelectedHandler != null)
-				dateSelectedHandler(selectedDate, new EventArgs());
+			if (DateSelected != null)
+				DateSelected(selectedDate, new EventArgs());
 
 			Close();
 		}
@@ -57,8 +57,8 @@ namespace Interfaces
 			// must hold their cells in day order.
 			selectedDate = currentMonth.AddDays(thisMonthDays.IndexOf(sender as Grid));
 			
-			if (dateSelectedHandler != null)
-				dateSelectedHandler(selectedDate, new EventArgs());
+			if (DateSelected != null)
+				DateSelected(selectedDate, new EventArgs());
 
 			Close();
 		}
@@ -82,12 +82,12 @@ namespace Interfaces
 				};
 
 				transition.Begin();
-				// The tray and closedHandler are set and raised straight away, before the
+				// The tray and Closing are set and raised straight away, before the
 				// animation has finished.
 				SystemTray.IsVisible = true;
 
-				if (closedHandler != null)
-					closedHandler(null, new EventArgs());
+				if (Closing != null)
+					Closing(null, new EventArgs());
 			}
 		}
 

@@ -328,6 +328,8 @@ namespace Interfaces
 			{
 				popup.IsOpen = false;
 				SystemTray.IsVisible = true;
+				if (closing != null)
+					closing(null, new EventArgs());
 			}
 
 			// The timer is stopped each time, so every tick handles a single Close.

@@ -181,7 +181,7 @@ namespace Interfaces
         }
 
         /// <summary>
-        /// Each item gets its own ContextMenu built from the labels, plus Tap and press handlers.
+        /// Each item gets its own ContextMenu built from the labels, plus Tap, press and Hold handlers.
         /// </summary>
         public void Add(UIElement item)
         {
@@ -189,6 +189,7 @@ namespace Interfaces
             sp.Children.Add(item);
             sp.Children.Last().Tap += new EventHandler<System.Windows.Input.GestureEventArgs>(ListViewer_Tap);
             sp.Children.Last().MouseLeftButtonDown += new MouseButtonEventHandler(ListViewer_MouseLeftButtonDown);
+            sp.Children.Last().Hold += new EventHandler<System.Windows.Input.GestureEventArgs>(ListViewer_Hold);
             if (menuItems != null)
             {
                 ContextMenu cm = new ContextMenu();

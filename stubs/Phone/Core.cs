@@ -1,0 +1,282 @@
+// Stand-in for the Windows Phone 7.1 platform: the element tree of Silverlight for Windows Phone
+// (System.Windows), kept to the members that the project calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+
+namespace System.Windows.Markup
+{
+    /// <summary>Names the property that XAML child elements fill.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public sealed class ContentPropertyAttribute : Attribute
+    {
+        public ContentPropertyAttribute(string name) { Name = name; }
+        public string Name { get; }
+    }
+}
+
+namespace System.Windows
+{
+    public enum Visibility { Visible, Collapsed }
+    public enum HorizontalAlignment { Left, Center, Right, Stretch }
+    public enum VerticalAlignment { Top, Center, Bottom, Stretch }
+    public enum TextWrapping { NoWrap, Wrap }
+    public enum TextAlignment { Left, Center, Right, Justify }
+    public enum MessageBoxButton { OK, OKCancel }
+    public enum MessageBoxResult { None, OK, Cancel, Yes, No }
+    public enum GridUnitType { Auto, Pixel, Star }
+
+    public struct Thickness
+    {
+        public double Left, Top, Right, Bottom;
+        public Thickness(double uniform) { Left = Top = Right = Bottom = uniform; }
+        public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+    }
+
+    public struct CornerRadius
+    {
+        public double TopLeft, TopRight, BottomRight, BottomLeft;
+        public CornerRadius(double uniform) { TopLeft = TopRight = BottomRight = BottomLeft = uniform; }
+    }
+
+    public struct Point
+    {
+        public double X, Y;
+        public Point(double x, double y) { X = x; Y = y; }
+    }
+
+    public struct Size
+    {
+        public double Width, Height;
+        public Size(double width, double height) { Width = width; Height = height; }
+    }
+
+    public struct Rect
+    {
+        public double X, Y, Width, Height;
+        public Rect(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
+    }
+
+    public struct GridLength
+    {
+        public GridLength(double value) : this(value, GridUnitType.Pixel) { }
+        public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
+        public double Value { get; }
+        public GridUnitType GridUnitType { get; }
+        public static GridLength Auto => new GridLength(1, GridUnitType.Auto);
+    }
+
+    public struct Duration
+    {
+        public Duration(TimeSpan timeSpan) { TimeSpan = timeSpan; }
+        public TimeSpan TimeSpan { get; }
+    }
+
+    public struct FontWeight
+    {
+        internal int Weight;
+    }
+
+    public static class FontWeights
+    {
+        public static FontWeight Normal => new FontWeight { Weight = 400 };
+        public static FontWeight SemiBold => new FontWeight { Weight = 600 };
+        public static FontWeight Bold => new FontWeight { Weight = 700 };
+        public static FontWeight ExtraBold => new FontWeight { Weight = 800 };
+    }
+
+    /// <summary>Identifies a property by name, so an animation can set it.</summary>
+    public class DependencyProperty
+    {
+        internal DependencyProperty(string name) { Name = name; }
+        internal string Name { get; }
+    }
+
+    public class PropertyPath
+    {
+        public PropertyPath(DependencyProperty property) { Property = property; }
+        internal DependencyProperty Property { get; }
+    }
+
+    public class DependencyObject
+    {
+        /// <summary>Attached values (Grid.Row, context menus, transitions) kept by owner and name.</summary>
+        internal readonly Dictionary<string, object> Attached = new Dictionary<string, object>();
+        public Dispatcher Dispatcher => Dispatcher.Current;
+    }
+
+    public class RoutedEventArgs : EventArgs
+    {
+        public object OriginalSource { get; internal set; }
+    }
+
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class Style
+    {
+        public Style() { }
+        public Style(Type targetType) { TargetType = targetType; }
+        public Type TargetType { get; set; }
+    }
+
+    public class UIElement : DependencyObject
+    {
+        public static readonly DependencyProperty OpacityProperty = new DependencyProperty("Opacity");
+        public Visibility Visibility { get; set; }
+        public double Opacity { get; set; } = 1;
+        public bool IsHitTestVisible { get; set; } = true;
+        public Transform RenderTransform { get; set; }
+        public Projection Projection { get; set; }
+        public Point RenderTransformOrigin { get; set; }
+        public Size RenderSize => new Size(0, 0);
+        public Brush OpacityMask { get; set; }
+
+        public event EventHandler<GestureEventArgs> Tap;
+        public event EventHandler<GestureEventArgs> DoubleTap;
+        public event EventHandler<GestureEventArgs> Hold;
+        public event MouseButtonEventHandler MouseLeftButtonDown;
+        public event MouseButtonEventHandler MouseLeftButtonUp;
+        public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
+        public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
+        public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
+        public event KeyEventHandler KeyDown;
+        public event KeyEventHandler KeyUp;
+        public event RoutedEventHandler GotFocus;
+        public event RoutedEventHandler LostFocus;
+
+        internal bool HasTap => Tap != null || DoubleTap != null;
+        internal bool HasHold => Hold != null;
+        internal bool HasManipulation => ManipulationCompleted != null || ManipulationDelta != null || ManipulationStarted != null;
+
+        internal void RaiseTap(GestureEventArgs e) { Tap?.Invoke(this, e); }
+        internal void RaiseHold(GestureEventArgs e) { Hold?.Invoke(this, e); }
+        internal void RaiseMouseDown(MouseButtonEventArgs e) { MouseLeftButtonDown?.Invoke(this, e); }
+        internal void RaiseMouseUp(MouseButtonEventArgs e) { MouseLeftButtonUp?.Invoke(this, e); }
+        internal void RaiseManipulation(ManipulationCompletedEventArgs e)
+        {
+            ManipulationStarted?.Invoke(this, new ManipulationStartedEventArgs());
+            ManipulationDelta?.Invoke(this, new ManipulationDeltaEventArgs());
+            ManipulationCompleted?.Invoke(this, e);
+        }
+        internal void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); }
+        internal void RaiseKeyUp(KeyEventArgs e) { KeyUp?.Invoke(this, e); }
+        internal void RaiseGotFocus() { GotFocus?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
+        internal void RaiseLostFocus() { LostFocus?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
+
+        /// <summary>The elements this one holds, in tree order.</summary>
+        internal virtual IEnumerable<UIElement> Children_ => Array.Empty<UIElement>();
+
+        public void UpdateLayout() { }
+    }
+
+    public class FrameworkElement : UIElement
+    {
+        public static readonly DependencyProperty HeightProperty = new DependencyProperty("Height");
+        public static readonly DependencyProperty WidthProperty = new DependencyProperty("Width");
+
+        /// <summary>Names registered by the XAML loader for FindName.</summary>
+        internal Dictionary<string, object> NameScope;
+
+        public string Name { get; set; }
+        public double Width { get; set; } = double.NaN;
+        public double Height { get; set; } = double.NaN;
+        public double MinHeight { get; set; }
+        public double MaxHeight { get; set; } = double.PositiveInfinity;
+        public double MinWidth { get; set; }
+        public double MaxWidth { get; set; } = double.PositiveInfinity;
+        public double ActualHeight => double.IsNaN(Height) ? 0 : Height;
+        public double ActualWidth => double.IsNaN(Width) ? 0 : Width;
+        public Thickness Margin { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
+        public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
+        public Style Style { get; set; }
+        public object Tag { get; set; }
+        public object DataContext { get; set; }
+        public DependencyObject Parent { get; internal set; }
+        public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
+
+        public event RoutedEventHandler Loaded;
+        public event RoutedEventHandler Unloaded;
+        public event EventHandler LayoutUpdated;
+        public event SizeChangedEventHandler SizeChanged;
+
+        internal void RaiseLoaded() { Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
+
+        public object FindName(string name)
+        {
+            if (NameScope != null && NameScope.TryGetValue(name, out object found))
+                return found;
+            foreach (UIElement child in Children_)
+            {
+                FrameworkElement fe = child as FrameworkElement;
+                if (fe == null) continue;
+                if (fe.Name == name) return fe;
+                object deeper = fe.FindName(name);
+                if (deeper != null) return deeper;
+            }
+            return null;
+        }
+
+        /// <summary>Sets the parent of a child that enters this element.</summary>
+        internal void Adopt(UIElement child)
+        {
+            if (child is FrameworkElement fe) fe.Parent = this;
+        }
+    }
+
+    public class SizeChangedEventArgs : RoutedEventArgs { }
+    public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
+
+    /// <summary>Resources by key; a key that is missing reads as null.</summary>
+    public class ResourceDictionary : IDictionary
+    {
+        private readonly Dictionary<object, object> items = new Dictionary<object, object>();
+
+        public object this[object key]
+        {
+            get { return items.TryGetValue(key, out object value) ? value : null; }
+            set { items[key] = value; }
+        }
+        public void Add(object key, object value) { items[key] = value; }
+        public bool Contains(object key) { return items.ContainsKey(key); }
+        public void Remove(object key) { items.Remove(key); }
+        public void Clear() { items.Clear(); }
+        public int Count => items.Count;
+        public ICollection Keys => items.Keys;
+        public ICollection Values => items.Values;
+        public bool IsFixedSize => false;
+        public bool IsReadOnly => false;
+        public bool IsSynchronized => false;
+        public object SyncRoot => this;
+        public void CopyTo(Array array, int index) { ((ICollection)items).CopyTo(array, index); }
+        public IDictionaryEnumerator GetEnumerator() { return items.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+    }
+
+    /// <summary>A list of elements that sets each child's parent to its owner.</summary>
+    public class PresentationCollection<T> : Collection<T>
+    {
+        private readonly FrameworkElement owner;
+        internal PresentationCollection(FrameworkElement owner) { this.owner = owner; }
+        protected override void InsertItem(int index, T item)
+        {
+            if (owner != null && item is UIElement element) owner.Adopt(element);
+            base.InsertItem(index, item);
+        }
+        protected override void SetItem(int index, T item)
+        {
+            if (owner != null && item is UIElement element) owner.Adopt(element);
+            base.SetItem(index, item);
+        }
+    }
+
+    public class Deployment
+    {
+        public static Deployment Current { get; } = new Deployment();
+        public Dispatcher Dispatcher => Dispatcher.Current;
+    }
+}

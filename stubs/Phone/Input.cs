@@ -1,0 +1,115 @@
+// Stand-in for the Windows Phone 7.1 platform: touch, key and navigation event types, kept to
+// the members that the project calls.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace System.Windows.Input
+{
+    public enum Key
+    {
+        None, Back, Tab, Enter, Shift, Ctrl, Alt, CapsLock, Escape, Space, PageUp, PageDown, End, Home,
+        Left, Up, Right, Down, Insert, Delete,
+        D0, D1, D2, D3, D4, D5, D6, D7, D8, D9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        NumPad0, NumPad1, NumPad2, NumPad3, NumPad4, NumPad5, NumPad6, NumPad7, NumPad8, NumPad9,
+        Multiply, Add, Subtract, Decimal, Divide, Unknown
+    }
+
+    public class GestureEventArgs : RoutedEventArgs
+    {
+        public bool Handled { get; set; }
+        public Point GetPosition(UIElement relativeTo) { return new Point(0, 0); }
+    }
+
+    public class MouseButtonEventArgs : RoutedEventArgs
+    {
+        public bool Handled { get; set; }
+        public Point GetPosition(UIElement relativeTo) { return new Point(0, 0); }
+    }
+    public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
+
+    public class KeyEventArgs : RoutedEventArgs
+    {
+        public KeyEventArgs(Key key, int platformKeyCode) { Key = key; PlatformKeyCode = platformKeyCode; }
+        public Key Key { get; }
+        public int PlatformKeyCode { get; }
+        public bool Handled { get; set; }
+    }
+    public delegate void KeyEventHandler(object sender, KeyEventArgs e);
+
+    public class ManipulationVelocities
+    {
+        public Point LinearVelocity { get; internal set; }
+    }
+
+    public class ManipulationStartedEventArgs : RoutedEventArgs { public bool Handled { get; set; } }
+    public class ManipulationDeltaEventArgs : RoutedEventArgs { public bool Handled { get; set; } }
+
+    public class ManipulationCompletedEventArgs : RoutedEventArgs
+    {
+        public ManipulationCompletedEventArgs(Point linearVelocity) { FinalVelocities = new ManipulationVelocities { LinearVelocity = linearVelocity }; }
+        public ManipulationVelocities FinalVelocities { get; }
+        public bool Handled { get; set; }
+    }
+
+    public enum InputScopeNameValue { Default, Text, Number, Digits, TelephoneNumber, EmailSmtpAddress, Url, CurrencyAmountAndSymbol, NameOrPhoneNumber, Chat, Search }
+
+    public class InputScopeName
+    {
+        public InputScopeNameValue NameValue { get; set; }
+    }
+
+    public class InputScope
+    {
+        public List<InputScopeName> Names { get; } = new List<InputScopeName>();
+    }
+}
+
+namespace System.Windows.Navigation
+{
+    public enum NavigationMode { New, Back, Forward, Refresh, Reset }
+
+    public class NavigationEventArgs : EventArgs
+    {
+        public NavigationEventArgs(object content, Uri uri, NavigationMode mode) { Content = content; Uri = uri; NavigationMode = mode; }
+        public object Content { get; }
+        public Uri Uri { get; }
+        public NavigationMode NavigationMode { get; }
+    }
+    public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
+
+    public class NavigatingCancelEventArgs : CancelEventArgs
+    {
+        public NavigatingCancelEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; }
+        public Uri Uri { get; }
+        public NavigationMode NavigationMode { get; }
+    }
+
+    public class NavigationFailedEventArgs : EventArgs
+    {
+        public NavigationFailedEventArgs(Uri uri, Exception exception) { Uri = uri; Exception = exception; }
+        public Uri Uri { get; }
+        public Exception Exception { get; }
+        public bool Handled { get; set; }
+        public override string ToString() { return "Navigation to " + Uri + " failed: " + Exception; }
+    }
+    public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
+
+    public class NavigationContext
+    {
+        internal NavigationContext(IDictionary<string, string> query) { QueryString = query; }
+        public IDictionary<string, string> QueryString { get; }
+    }
+
+    /// <summary>The page's view of its frame.</summary>
+    public class NavigationService
+    {
+        private readonly Microsoft.Phone.Controls.PhoneApplicationFrame frame;
+        internal NavigationService(Microsoft.Phone.Controls.PhoneApplicationFrame frame) { this.frame = frame; }
+        public bool Navigate(Uri source) { return frame.Navigate(source); }
+        public void GoBack() { frame.GoBack(); }
+        public bool CanGoBack => frame.CanGoBack;
+        public Uri CurrentSource => frame.CurrentSource;
+    }
+}
