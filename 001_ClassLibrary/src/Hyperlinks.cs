@@ -146,7 +146,7 @@ namespace ClassLibrary
                                 detailsParagraph.Inlines.Add(detailArray[i] + ' ');
                             }
                         }
-                        else if (!((linkName.Length == 3) || (linkName.Length == 5)
+                        else if (!((linkName.Length == 3) || (linkName.Length == 4) || (linkName.Length == 5)
                         || (linkName.TrimStart('(').TrimEnd('.', ',', '?', '!', ';', ')').Length == 7)
                         || (linkName.TrimStart('(').TrimEnd('.', ',', '?', '!', ';', ')').Length == 8)
                         || (linkName.TrimStart('(').TrimEnd('.', ',', '?', '!', ';', ')').Length == 10)

@@ -90,6 +90,7 @@ namespace Grade_Calculator
                             IsRoundGradesUp = years[i].Semesters[j].Classes[k].IsRoundGradesUp,
                             Name = years[i].Semesters[j].Classes[k].Name,
                             Notes = years[i].Semesters[j].Classes[k].Notes,
+                            SubTitle = years[i].Semesters[j].Classes[k].SubTitle,
                             WeightCategories = new List<WeightCategory>(),
                         });
 
@@ -125,6 +126,7 @@ namespace Grade_Calculator
                                     GradeTotal = years[i].Semesters[j].Classes[k].WeightCategories[l].Grades[m].GradeTotal,
                                     IsDropGrade = years[i].Semesters[j].Classes[k].WeightCategories[l].Grades[m].IsDropGrade,
                                     Name = years[i].Semesters[j].Classes[k].WeightCategories[l].Grades[m].Name,
+                                    SubTitle = years[i].Semesters[j].Classes[k].WeightCategories[l].Grades[m].SubTitle,
                                     WasChanged = false,
                                     WeightCategory = years[i].Semesters[j].Classes[k].WeightCategories[l].Grades[m].WeightCategory
                                 });
@@ -156,27 +158,19 @@ namespace Grade_Calculator
                     {
                         if (desiredGPA >= years[year].Semesters[semester].Classes[index].GradeScales[i].GPA)
                         {
-                            // The loop steps past every scale whose GPA the target still reaches,
-                            // so i - 1 is the last of them, the lowest start grade that still
-                            // gives at least the target GPA.
-                            while (i < years[year].Semesters[semester].Classes[index].GradeScales.Count && desiredGPA >= years[year].Semesters[semester].Classes[index].GradeScales[i].GPA)
-                                i++;
-
                             if (years[year].Semesters[semester].Classes[index].IsRoundGradesUp)
                             {
-                                desiredGrade = years[year].Semesters[semester].Classes[index].GradeScales[i - 1].StartGrade;
+                                desiredGrade = years[year].Semesters[semester].Classes[index].GradeScales[i].StartGrade;
                                 // With rounding up, a grade counts as soon as it rounds to the
                                 // start grade. The target is lowered in 0.1 steps while it still
                                 // rounds to it. For example, a start of 90 stops at 89.5, because
                                 // 89.5 - 0.1 rounds to 89.
-                                while (Math.Round(desiredGrade - 0.1) == Math.Round(years[year].Semesters[semester].Classes[index].GradeScales[i - 1].StartGrade))
+                                while (Math.Round(desiredGrade - 0.1) == Math.Round(years[year].Semesters[semester].Classes[index].GradeScales[i].StartGrade))
                                     desiredGrade -= 0.1;
                             }
                             else
-                                desiredGrade = years[year].Semesters[semester].Classes[index].GradeScales[i - 1].StartGrade;
+                                desiredGrade = years[year].Semesters[semester].Classes[index].GradeScales[i].StartGrade;
 
-                            // i was moved forward by the inner while loop, so the outer for loop
-                            // has to stop here.
                             break;
                         }
                     }
