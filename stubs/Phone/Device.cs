@@ -198,6 +198,8 @@ namespace PhoneDevice
         {
             if (int.TryParse(key, out int number))
                 return number >= 1 && number <= numbered.Count ? numbered[number - 1] : null;
+            object entry = ContextMenu.Opened_?.Items.FirstOrDefault(i => string.Equals(TextOf(i), key, StringComparison.OrdinalIgnoreCase));
+            if (entry != null) return entry;
             if (Page?.ApplicationBar != null && Page.ApplicationBar.IsVisible)
             {
                 object button = Page.ApplicationBar.Buttons.Cast<ApplicationBarMenuItem>().Concat(Page.ApplicationBar.MenuItems.Cast<ApplicationBarMenuItem>())
@@ -288,6 +290,8 @@ namespace PhoneDevice
             }
             UIElement element = (UIElement)target;
             if (element is Control control && !control.IsEnabled) return;
+            // A button takes the focus when pressed, as on the phone, so a text box loses it.
+            if (element is ButtonBase pressed && pressed.IsTabStop) pressed.Focus();
             element.RaiseMouseDown(new MouseButtonEventArgs { OriginalSource = element });
             element.RaiseMouseUp(new MouseButtonEventArgs { OriginalSource = element });
             switch (element)
@@ -331,6 +335,8 @@ namespace PhoneDevice
             while (true)
             {
                 string line = pending.Count > 0 ? pending.Dequeue() : reader?.ReadLine();
+                // When the person's input ends the box is dismissed; a test that gave no answer fails.
+                if (line == null && reader != null) return MessageBoxResult.Cancel;
                 if (line == null) throw new InvalidOperationException("The message box \"" + caption + "\" waits for ok or cancel.");
                 output.WriteLine("> " + line);
                 switch (line.Trim().ToLowerInvariant())
