@@ -32,7 +32,6 @@ namespace ClassLibrary
                      int isSMSNumber = 0;
                      string detailLink = "";
                      string detailString = "";
-                     string endString = "";
 
                      int linkInt = 0;
                      String linkName = "";
@@ -66,7 +65,7 @@ namespace ClassLibrary
                             if (isSMSNumber != 0)
                             {
                                 isSMSNumber = 0;
-                                detailsParagraph.Inlines.Add(endString);
+                                detailsParagraph.Inlines.Add(detailString);
                             }
                             // @ at the front, after any opening bracket, is treated as a social
                             // handle; trailing punctuation is dropped from the address but shown
@@ -109,7 +108,7 @@ namespace ClassLibrary
                             if (isSMSNumber != 0)
                             {
                                 isSMSNumber = 0;
-                                detailsParagraph.Inlines.Add(endString);
+                                detailsParagraph.Inlines.Add(detailString);
                             }
                             // Tokens of three or fewer characters like "e.g" or "1.5" stay plain
                             // text.

@@ -291,11 +291,11 @@ namespace Interfaces
 
             // Fills the rest of the last row with greyed next-month days. If the row was full,
             // this adds nothing.
-            for (; numberOfCurrentDaysInRow < 7; numberOfCurrentDaysInRow++)
+            for (int column = numberOfCurrentDaysInRow; column < 7; column++)
             {
                 Grid grid = new Grid();
-                grid.Children.Add(new TextBlock { Text = currentDateTime.Day.ToString(), Margin = new Thickness(6 + numberOfCurrentDaysInRow * 68.57142857142857, heightOfDates + (currentDate) * 400.0 / 6.0, 0, 0), Style = (Style)Application.Current.Resources["PhoneTextSubtleStyle"] });
-                addEventsToGrid(events[(currentDateTime - DateTime.Today).Days + 730], grid, 6 + numberOfCurrentDaysInRow * 68.57142857142857, heightOfDates + (currentDate) * 400.0 / 6.0);
+                grid.Children.Add(new TextBlock { Text = currentDateTime.Day.ToString(), Margin = new Thickness(6 + column * 68.57142857142857, heightOfDates + (currentDate) * 400.0 / 6.0, 0, 0), Style = (Style)Application.Current.Resources["PhoneTextSubtleStyle"] });
+                addEventsToGrid(events[(currentDateTime - DateTime.Today).Days + 730], grid, 6 + column * 68.57142857142857, heightOfDates + (currentDate) * 400.0 / 6.0);
                 nextMonthDays.Add(grid);
                 nextMonthDays[nextMonthDays.Count - 1].Tap += new EventHandler<System.Windows.Input.GestureEventArgs>(nextMonthDays_Tap);
                 calendarNext.Children.Add(nextMonthDays[nextMonthDays.Count - 1]);

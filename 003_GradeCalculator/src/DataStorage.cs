@@ -698,13 +698,13 @@ namespace Grade_Calculator
                         break;
                 }
 
-                // WeightCategory is updated to the new category's name. The old grade's SubTitle
-                // is not carried over.
+                // WeightCategory is updated to the new category's name. The SubTitle is built
+                // anew, with the dropped prefix that ChangeDropGrade removes on undrop.
                 years[year].Semesters[semester].Classes[index].WeightCategories[weightIndex].Grades.Add(new Grade()
                 {
                     Name = name,
                     Details = details,
-                    SubTitle = (gradeReceived / gradeTotal).ToString("P") + "  " + details,
+                    SubTitle = (oldGrade.IsDropGrade ? "DROPPED - " : "") + (gradeReceived / gradeTotal).ToString("P") + "  " + details,
                     WeightCategory = years[year].Semesters[semester].Classes[index].WeightCategories[weightIndex].Name,
                     GradePercent = gradeReceived == -1 ? -1 : gradeReceived / gradeTotal,
                     GradeReceived = gradeReceived,

@@ -746,10 +746,8 @@ namespace Grade_Calculator
                     for (int index = 0; index < ints.Length; index++)
                         ints[index] = -1;
                     List<List<Grade>> leftovers = new List<List<Grade>>();
-                    // boolies marks which new categories received grades by name match. Its length
-                    // is the old category count, because WeightCategories has not been replaced
-                    // yet.
-                    bool[] boolies = new bool[newClass.WeightCategories.Count];
+                    // boolies marks which new categories received grades by name match.
+                    bool[] boolies = new bool[weightCategories.Count];
                     for (int index = 0; index < App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories.Count; index++)
                     {
                         for (int index2 = 0; index2 < weights.Count; index2++)
@@ -774,9 +772,9 @@ namespace Grade_Calculator
                             leftovers.Add(App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[index].Grades);
                     }
                     // Leftover lists fill unmatched new categories in order, one list each, and
-                    // their grades are relabeled. Only new positions below the old count take
-                    // part. For example, with old [Tests, Homework] and new [Tests, Quizzes,
-                    // Labs], Homework's grades move to Quizzes and Labs stays empty.
+                    // their grades are relabeled. For example, with old [Tests, Homework] and new
+                    // [Tests, Quizzes, Labs], Homework's grades move to Quizzes and Labs stays
+                    // empty.
                     for (int index = 0; index < weightCategories.Count; index++)
                     {
                         if (index < boolies.Length && !boolies[index] && leftovers.Count > 0)

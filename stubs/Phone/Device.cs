@@ -24,6 +24,10 @@ namespace PhoneDevice
         /// <summary>How many timer ticks the dispatcher may run after one input.</summary>
         private const int MaxTicks = 500;
 
+        /// <summary>The app's static fields as they were at its first start, so that every
+        /// start begins as a new process would.</summary>
+        private static readonly Dictionary<FieldInfo, object> Statics = new Dictionary<FieldInfo, object>();
+
         private readonly Assembly app;
         private readonly bool light;
         private readonly TextWriter output;
@@ -59,8 +63,12 @@ namespace PhoneDevice
         public void Start(params string[] lines)
         {
             foreach (string line in lines) pending.Enqueue(line);
-            foreach (Type type in app.GetTypes())
-                if (type.TypeInitializer != null && !type.ContainsGenericParameters) type.TypeInitializer.Invoke(null, null);
+            IEnumerable<FieldInfo> fields = app.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly);
+            foreach (FieldInfo field in fields)
+                if (Statics.TryGetValue(field, out object value)) field.SetValue(null, value);
+                else Statics[field] = field.GetValue(null);
             Dispatcher.Current.Reset();
             Popup.Open.Clear();
             ContextMenu.Opened_ = null;
