@@ -94,7 +94,7 @@ namespace System.Windows
             r["PhoneFontFamilySemiLight"] = new FontFamily("Segoe WP SemiLight");
             r["PhoneFontSizeNormal"] = 20.0;
             foreach (string style in new[] { "PhoneTextNormalStyle", "PhoneTextSubtleStyle", "PhoneTextTitle1Style", "PhoneTextTitle2Style", "PhoneTextLargeStyle", "PhoneTextExtraLargeStyle", "PhoneTextAccentStyle", "PhoneTextGroupHeaderStyle" })
-                r[style] = new Style(typeof(TextBlock));
+                r[style] = new Style();
             return r;
         }
     }

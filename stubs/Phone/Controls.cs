@@ -14,7 +14,6 @@ namespace System.Windows.Controls
 {
     public enum Orientation { Vertical, Horizontal }
     public enum ScrollBarVisibility { Disabled, Auto, Hidden, Visible }
-    public enum SelectionMode { Single, Multiple, Extended }
 
     [ContentProperty("Children")]
     public class Panel : FrameworkElement
@@ -35,42 +34,13 @@ namespace System.Windows.Controls
         public Orientation Orientation { get; set; }
     }
 
-    public class Canvas : Panel
-    {
-        public static void SetLeft(UIElement element, double length) { element.Attached["Canvas.Left"] = length; }
-        public static void SetTop(UIElement element, double length) { element.Attached["Canvas.Top"] = length; }
-        public static double GetLeft(UIElement element) { return element.Attached.TryGetValue("Canvas.Left", out object v) ? (double)v : 0; }
-        public static double GetTop(UIElement element) { return element.Attached.TryGetValue("Canvas.Top", out object v) ? (double)v : 0; }
-    }
-
     public class RowDefinition { public GridLength Height { get; set; } = new GridLength(1, GridUnitType.Star); }
-    public class ColumnDefinition { public GridLength Width { get; set; } = new GridLength(1, GridUnitType.Star); }
 
     public class Grid : Panel
     {
         public List<RowDefinition> RowDefinitions { get; } = new List<RowDefinition>();
-        public List<ColumnDefinition> ColumnDefinitions { get; } = new List<ColumnDefinition>();
-        public bool ShowGridLines { get; set; }
 
         public static void SetRow(FrameworkElement element, int value) { element.Attached["Grid.Row"] = value; }
-        public static void SetColumn(FrameworkElement element, int value) { element.Attached["Grid.Column"] = value; }
-        public static void SetRowSpan(FrameworkElement element, int value) { element.Attached["Grid.RowSpan"] = value; }
-        public static void SetColumnSpan(FrameworkElement element, int value) { element.Attached["Grid.ColumnSpan"] = value; }
-        public static int GetRow(FrameworkElement element) { return element.Attached.TryGetValue("Grid.Row", out object v) ? (int)v : 0; }
-        public static int GetColumn(FrameworkElement element) { return element.Attached.TryGetValue("Grid.Column", out object v) ? (int)v : 0; }
-    }
-
-    [ContentProperty("Child")]
-    public class Border : FrameworkElement
-    {
-        private UIElement child;
-        public UIElement Child { get { return child; } set { child = value; if (value != null) Adopt(value); } }
-        public Brush Background { get; set; }
-        public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
-        public Thickness Padding { get; set; }
-        public CornerRadius CornerRadius { get; set; }
-        internal override IEnumerable<UIElement> Children_ => child == null ? Array.Empty<UIElement>() : new[] { child };
     }
 
     public class Control : FrameworkElement
@@ -80,16 +50,11 @@ namespace System.Windows.Controls
 
         public Brush Foreground { get; set; }
         public Brush Background { get; set; }
-        public Brush BorderBrush { get; set; }
-        public Thickness BorderThickness { get; set; }
         public Thickness Padding { get; set; }
         public double FontSize { get; set; } = 20;
         public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
         public bool IsEnabled { get; set; } = true;
-        public bool IsTabStop { get; set; } = true;
-        public HorizontalAlignment HorizontalContentAlignment { get; set; }
-        public VerticalAlignment VerticalContentAlignment { get; set; }
 
         public bool Focus()
         {
@@ -116,11 +81,6 @@ namespace System.Windows.Controls
 
     public class CheckBox : ToggleButton { }
 
-    public class RadioButton : ToggleButton
-    {
-        public string GroupName { get; set; }
-    }
-
     public class TextChangedEventArgs : RoutedEventArgs { }
     public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
 
@@ -133,22 +93,11 @@ namespace System.Windows.Controls
             set { text = value ?? ""; TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this }); }
         }
         public bool AcceptsReturn { get; set; }
-        public TextWrapping TextWrapping { get; set; }
-        public TextAlignment TextAlignment { get; set; }
         public InputScope InputScope { get; set; }
-        public int MaxLength { get; set; }
-        public bool IsReadOnly { get; set; }
         public int SelectionStart { get; set; }
         public int SelectionLength { get; set; }
-        public string SelectedText => text.Substring(SelectionStart, SelectionLength);
         public event TextChangedEventHandler TextChanged;
-        public void SelectAll() { SelectionStart = 0; SelectionLength = text.Length; }
         public void Select(int start, int length) { SelectionStart = start; SelectionLength = length; }
-    }
-
-    public class PasswordBox : Control
-    {
-        public string Password { get; set; } = "";
     }
 
     [ContentProperty("Inlines")]
@@ -162,9 +111,6 @@ namespace System.Windows.Controls
         public double FontSize { get; set; } = 20;
         public FontFamily FontFamily { get; set; }
         public FontWeight FontWeight { get; set; }
-        public TextWrapping TextWrapping { get; set; }
-        public TextAlignment TextAlignment { get; set; }
-        public Thickness Padding { get; set; }
         /// <summary>What the element shows: its text, or the text of its inlines.</summary>
         internal string Shown => Inlines.Count > 0 ? string.Concat(Inlines.Select(i => i.Shown)) : text;
     }
@@ -173,7 +119,6 @@ namespace System.Windows.Controls
     public class ScrollViewer : ContentControl
     {
         public ScrollBarVisibility VerticalScrollBarVisibility { get; set; } = ScrollBarVisibility.Visible;
-        public ScrollBarVisibility HorizontalScrollBarVisibility { get; set; } = ScrollBarVisibility.Disabled;
         public double VerticalOffset { get; private set; }
         public double ScrollableHeight => 0;
         public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; }
@@ -182,15 +127,9 @@ namespace System.Windows.Controls
     public class Image : FrameworkElement
     {
         public ImageSource Source { get; set; }
-        public Stretch Stretch { get; set; }
     }
 
-    public class SelectionChangedEventArgs : RoutedEventArgs
-    {
-        public SelectionChangedEventArgs(IList<object> removedItems, IList<object> addedItems) { RemovedItems = removedItems; AddedItems = addedItems; }
-        public IList<object> AddedItems { get; }
-        public IList<object> RemovedItems { get; }
-    }
+    public class SelectionChangedEventArgs : RoutedEventArgs { }
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
     public class ItemCollection : PresentationCollection<object>
@@ -206,16 +145,12 @@ namespace System.Windows.Controls
         internal override IEnumerable<UIElement> Children_ => Items.OfType<UIElement>();
     }
 
-    public class ListBoxItem : ContentControl { }
-
     public class ListBox : Selector { }
 
     [ContentProperty("Blocks")]
     public class RichTextBox : Control
     {
         public BlockCollection Blocks { get; } = new BlockCollection();
-        public bool IsReadOnly { get; set; } = true;
-        public TextWrapping TextWrapping { get; set; }
     }
 }
 
@@ -241,7 +176,6 @@ namespace System.Windows.Controls.Primitives
                 else Unchecked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
             }
         }
-        public bool IsThreeState { get; set; }
         public event RoutedEventHandler Checked;
         public event RoutedEventHandler Unchecked;
     }
@@ -255,9 +189,8 @@ namespace System.Windows.Controls.Primitives
             set
             {
                 if (selectedIndex == value) return;
-                object old = SelectedItem;
                 selectedIndex = value;
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(old == null ? new List<object>() : new List<object> { old }, SelectedItem == null ? new List<object>() : new List<object> { SelectedItem }));
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs { OriginalSource = this });
             }
         }
         public object SelectedItem
@@ -277,10 +210,6 @@ namespace System.Windows.Controls.Primitives
 
         private UIElement child;
         public UIElement Child { get { return child; } set { child = value; if (value != null) Adopt(value); } }
-        public double HorizontalOffset { get; set; }
-        public double VerticalOffset { get; set; }
-        public event EventHandler Opened;
-        public event EventHandler Closed;
 
         public bool IsOpen
         {
@@ -288,8 +217,8 @@ namespace System.Windows.Controls.Primitives
             set
             {
                 if (value == IsOpen) return;
-                if (value) { Open.Add(this); Opened?.Invoke(this, EventArgs.Empty); }
-                else { Open.Remove(this); Closed?.Invoke(this, EventArgs.Empty); }
+                if (value) Open.Add(this);
+                else Open.Remove(this);
             }
         }
 
@@ -306,13 +235,7 @@ namespace System.Windows.Shapes
         public double StrokeThickness { get; set; }
     }
 
-    public class Rectangle : Shape
-    {
-        public double RadiusX { get; set; }
-        public double RadiusY { get; set; }
-    }
-
-    public class Ellipse : Shape { }
+    public class Rectangle : Shape { }
 
     public class Line : Shape
     {
@@ -345,11 +268,6 @@ namespace System.Windows.Documents
         internal override string Shown => Text;
     }
 
-    public class LineBreak : Inline
-    {
-        internal override string Shown => "\n";
-    }
-
     [ContentProperty("Inlines")]
     public class Span : Inline
     {
@@ -361,7 +279,6 @@ namespace System.Windows.Documents
     {
         public Uri NavigateUri { get; set; }
         public string TargetName { get; set; }
-        public Brush MouseOverForeground { get; set; }
         public event RoutedEventHandler Click;
         internal bool HasClick => Click != null;
         internal void RaiseClick() { Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }

@@ -24,10 +24,8 @@ namespace System.Windows
     public enum Visibility { Visible, Collapsed }
     public enum HorizontalAlignment { Left, Center, Right, Stretch }
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
-    public enum TextWrapping { NoWrap, Wrap }
-    public enum TextAlignment { Left, Center, Right, Justify }
     public enum MessageBoxButton { OK, OKCancel }
-    public enum MessageBoxResult { None, OK, Cancel, Yes, No }
+    public enum MessageBoxResult { OK, Cancel }
     public enum GridUnitType { Auto, Pixel, Star }
 
     public struct Thickness
@@ -35,12 +33,6 @@ namespace System.Windows
         public double Left, Top, Right, Bottom;
         public Thickness(double uniform) { Left = Top = Right = Bottom = uniform; }
         public Thickness(double left, double top, double right, double bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
-    }
-
-    public struct CornerRadius
-    {
-        public double TopLeft, TopRight, BottomRight, BottomLeft;
-        public CornerRadius(double uniform) { TopLeft = TopRight = BottomRight = BottomLeft = uniform; }
     }
 
     public struct Point
@@ -83,8 +75,6 @@ namespace System.Windows
 
     public static class FontWeights
     {
-        public static FontWeight Normal => new FontWeight { Weight = 400 };
-        public static FontWeight SemiBold => new FontWeight { Weight = 600 };
         public static FontWeight Bold => new FontWeight { Weight = 700 };
         public static FontWeight ExtraBold => new FontWeight { Weight = 800 };
     }
@@ -116,52 +106,33 @@ namespace System.Windows
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
-    public class Style
-    {
-        public Style() { }
-        public Style(Type targetType) { TargetType = targetType; }
-        public Type TargetType { get; set; }
-    }
+    public class Style { }
 
     public class UIElement : DependencyObject
     {
-        public static readonly DependencyProperty OpacityProperty = new DependencyProperty("Opacity");
         public Visibility Visibility { get; set; }
         public double Opacity { get; set; } = 1;
-        public bool IsHitTestVisible { get; set; } = true;
-        public Transform RenderTransform { get; set; }
-        public Projection Projection { get; set; }
-        public Point RenderTransformOrigin { get; set; }
         public Size RenderSize => new Size(0, 0);
-        public Brush OpacityMask { get; set; }
 
         public event EventHandler<GestureEventArgs> Tap;
-        public event EventHandler<GestureEventArgs> DoubleTap;
         public event EventHandler<GestureEventArgs> Hold;
         public event MouseButtonEventHandler MouseLeftButtonDown;
         public event MouseButtonEventHandler MouseLeftButtonUp;
-        public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
-        public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
         public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
         public event KeyEventHandler KeyDown;
         public event KeyEventHandler KeyUp;
         public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
 
-        internal bool HasTap => Tap != null || DoubleTap != null;
+        internal bool HasTap => Tap != null;
         internal bool HasHold => Hold != null;
-        internal bool HasManipulation => ManipulationCompleted != null || ManipulationDelta != null || ManipulationStarted != null;
+        internal bool HasManipulation => ManipulationCompleted != null;
 
         internal void RaiseTap(GestureEventArgs e) { Tap?.Invoke(this, e); }
         internal void RaiseHold(GestureEventArgs e) { Hold?.Invoke(this, e); }
         internal void RaiseMouseDown(MouseButtonEventArgs e) { MouseLeftButtonDown?.Invoke(this, e); }
         internal void RaiseMouseUp(MouseButtonEventArgs e) { MouseLeftButtonUp?.Invoke(this, e); }
-        internal void RaiseManipulation(ManipulationCompletedEventArgs e)
-        {
-            ManipulationStarted?.Invoke(this, new ManipulationStartedEventArgs());
-            ManipulationDelta?.Invoke(this, new ManipulationDeltaEventArgs());
-            ManipulationCompleted?.Invoke(this, e);
-        }
+        internal void RaiseManipulation(ManipulationCompletedEventArgs e) { ManipulationCompleted?.Invoke(this, e); }
         internal void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); }
         internal void RaiseKeyUp(KeyEventArgs e) { KeyUp?.Invoke(this, e); }
         internal void RaiseGotFocus() { GotFocus?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
@@ -169,14 +140,11 @@ namespace System.Windows
 
         /// <summary>The elements this one holds, in tree order.</summary>
         internal virtual IEnumerable<UIElement> Children_ => Array.Empty<UIElement>();
-
-        public void UpdateLayout() { }
     }
 
     public class FrameworkElement : UIElement
     {
         public static readonly DependencyProperty HeightProperty = new DependencyProperty("Height");
-        public static readonly DependencyProperty WidthProperty = new DependencyProperty("Width");
 
         /// <summary>Names registered by the XAML loader for FindName.</summary>
         internal Dictionary<string, object> NameScope;
@@ -184,25 +152,15 @@ namespace System.Windows
         public string Name { get; set; }
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
-        public double MinHeight { get; set; }
-        public double MaxHeight { get; set; } = double.PositiveInfinity;
-        public double MinWidth { get; set; }
-        public double MaxWidth { get; set; } = double.PositiveInfinity;
         public double ActualHeight => double.IsNaN(Height) ? 0 : Height;
-        public double ActualWidth => double.IsNaN(Width) ? 0 : Width;
         public Thickness Margin { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
         public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
         public Style Style { get; set; }
-        public object Tag { get; set; }
-        public object DataContext { get; set; }
         public DependencyObject Parent { get; internal set; }
         public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
 
         public event RoutedEventHandler Loaded;
-        public event RoutedEventHandler Unloaded;
-        public event EventHandler LayoutUpdated;
-        public event SizeChangedEventHandler SizeChanged;
 
         internal void RaiseLoaded() { Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
 
@@ -228,11 +186,8 @@ namespace System.Windows
         }
     }
 
-    public class SizeChangedEventArgs : RoutedEventArgs { }
-    public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
-
     /// <summary>Resources by key; a key that is missing reads as null.</summary>
-    public class ResourceDictionary : IDictionary
+    public class ResourceDictionary
     {
         private readonly Dictionary<object, object> items = new Dictionary<object, object>();
 
@@ -241,20 +196,6 @@ namespace System.Windows
             get { return items.TryGetValue(key, out object value) ? value : null; }
             set { items[key] = value; }
         }
-        public void Add(object key, object value) { items[key] = value; }
-        public bool Contains(object key) { return items.ContainsKey(key); }
-        public void Remove(object key) { items.Remove(key); }
-        public void Clear() { items.Clear(); }
-        public int Count => items.Count;
-        public ICollection Keys => items.Keys;
-        public ICollection Values => items.Values;
-        public bool IsFixedSize => false;
-        public bool IsReadOnly => false;
-        public bool IsSynchronized => false;
-        public object SyncRoot => this;
-        public void CopyTo(Array array, int index) { ((ICollection)items).CopyTo(array, index); }
-        public IDictionaryEnumerator GetEnumerator() { return items.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
     }
 
     /// <summary>A list of elements that sets each child's parent to its owner.</summary>

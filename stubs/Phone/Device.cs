@@ -210,7 +210,7 @@ namespace PhoneDevice
             if (entry != null) return entry;
             if (Page?.ApplicationBar != null && Page.ApplicationBar.IsVisible)
             {
-                object button = Page.ApplicationBar.Buttons.Cast<ApplicationBarMenuItem>().Concat(Page.ApplicationBar.MenuItems.Cast<ApplicationBarMenuItem>())
+                object button = Page.ApplicationBar.Buttons.Cast<ApplicationBarIconButton>()
                     .FirstOrDefault(b => string.Equals(b.Text, key, StringComparison.OrdinalIgnoreCase));
                 if (button != null) return button;
             }
@@ -257,13 +257,13 @@ namespace PhoneDevice
 
         private static void Key(TextBox box, Key key, string typed)
         {
-            box.RaiseKeyDown(new KeyEventArgs(key, 0) { OriginalSource = box });
+            box.RaiseKeyDown(new KeyEventArgs(key) { OriginalSource = box });
             if (typed != "")
             {
                 box.Text += typed;
                 box.SelectionStart = box.Text.Length;
             }
-            box.RaiseKeyUp(new KeyEventArgs(key, 0) { OriginalSource = box });
+            box.RaiseKeyUp(new KeyEventArgs(key) { OriginalSource = box });
         }
 
         private static Key KeyOf(char c)
@@ -288,7 +288,7 @@ namespace PhoneDevice
         {
             switch (target)
             {
-                case ApplicationBarMenuItem button:
+                case ApplicationBarIconButton button:
                     if (button.IsEnabled) button.RaiseClick();
                     return;
                 case Hyperlink link:
@@ -299,7 +299,7 @@ namespace PhoneDevice
             UIElement element = (UIElement)target;
             if (element is Control control && !control.IsEnabled) return;
             // A button takes the focus when pressed, as on the phone, so a text box loses it.
-            if (element is ButtonBase pressed && pressed.IsTabStop) pressed.Focus();
+            if (element is ButtonBase pressed) pressed.Focus();
             element.RaiseMouseDown(new MouseButtonEventArgs { OriginalSource = element });
             element.RaiseMouseUp(new MouseButtonEventArgs { OriginalSource = element });
             switch (element)
@@ -381,7 +381,7 @@ namespace PhoneDevice
             if (page != null) Write(page, screen, 0);
             if (page?.ApplicationBar != null && page.ApplicationBar.IsVisible)
             {
-                IEnumerable<ApplicationBarMenuItem> buttons = page.ApplicationBar.Buttons.Cast<ApplicationBarMenuItem>().Concat(page.ApplicationBar.MenuItems.Cast<ApplicationBarMenuItem>());
+                IEnumerable<ApplicationBarIconButton> buttons = page.ApplicationBar.Buttons.Cast<ApplicationBarIconButton>();
                 screen.AppendLine("app bar: " + string.Join(" ", buttons.Select(b => "[" + b.Text + (b.IsEnabled ? "" : " (disabled)") + "]")));
             }
             if (messageBox != null) screen.AppendLine(messageBox);
@@ -461,7 +461,7 @@ namespace PhoneDevice
                     return "";
                 case string text:
                     return text;
-                case ApplicationBarMenuItem button:
+                case ApplicationBarIconButton button:
                     return button.Text;
                 case TextBlock block:
                     return block.Shown;

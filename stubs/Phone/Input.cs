@@ -8,12 +8,10 @@ namespace System.Windows.Input
 {
     public enum Key
     {
-        None, Back, Tab, Enter, Shift, Ctrl, Alt, CapsLock, Escape, Space, PageUp, PageDown, End, Home,
-        Left, Up, Right, Down, Insert, Delete,
+        Enter, Space,
         D0, D1, D2, D3, D4, D5, D6, D7, D8, D9,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        NumPad0, NumPad1, NumPad2, NumPad3, NumPad4, NumPad5, NumPad6, NumPad7, NumPad8, NumPad9,
-        Multiply, Add, Subtract, Decimal, Divide, Unknown
+        Unknown
     }
 
     public class GestureEventArgs : RoutedEventArgs
@@ -31,9 +29,8 @@ namespace System.Windows.Input
 
     public class KeyEventArgs : RoutedEventArgs
     {
-        public KeyEventArgs(Key key, int platformKeyCode) { Key = key; PlatformKeyCode = platformKeyCode; }
+        public KeyEventArgs(Key key) { Key = key; }
         public Key Key { get; }
-        public int PlatformKeyCode { get; }
         public bool Handled { get; set; }
     }
     public delegate void KeyEventHandler(object sender, KeyEventArgs e);
@@ -43,9 +40,6 @@ namespace System.Windows.Input
         public Point LinearVelocity { get; internal set; }
     }
 
-    public class ManipulationStartedEventArgs : RoutedEventArgs { public bool Handled { get; set; } }
-    public class ManipulationDeltaEventArgs : RoutedEventArgs { public bool Handled { get; set; } }
-
     public class ManipulationCompletedEventArgs : RoutedEventArgs
     {
         public ManipulationCompletedEventArgs(Point linearVelocity) { FinalVelocities = new ManipulationVelocities { LinearVelocity = linearVelocity }; }
@@ -53,7 +47,7 @@ namespace System.Windows.Input
         public bool Handled { get; set; }
     }
 
-    public enum InputScopeNameValue { Default, Text, Number, Digits, TelephoneNumber, EmailSmtpAddress, Url, CurrencyAmountAndSymbol, NameOrPhoneNumber, Chat, Search }
+    public enum InputScopeNameValue { Default, Text, Number, CurrencyAmountAndSymbol }
 
     public class InputScopeName
     {
@@ -110,6 +104,5 @@ namespace System.Windows.Navigation
         public bool Navigate(Uri source) { return frame.Navigate(source); }
         public void GoBack() { frame.GoBack(); }
         public bool CanGoBack => frame.CanGoBack;
-        public Uri CurrentSource => frame.CurrentSource;
     }
 }

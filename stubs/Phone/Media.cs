@@ -20,7 +20,6 @@ namespace System.Windows.Media
         public static Color White => Color.FromArgb(255, 255, 255, 255);
         public static Color DarkGray => Color.FromArgb(255, 169, 169, 169);
         public static Color LightGray => Color.FromArgb(255, 211, 211, 211);
-        public static Color Gray => Color.FromArgb(255, 128, 128, 128);
         public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
         public static Color Red => Color.FromArgb(255, 255, 0, 0);
 
@@ -55,14 +54,7 @@ namespace System.Windows.Media
         public string Source { get; }
     }
 
-    public class Transform { }
-    public class TranslateTransform : Transform { public double X { get; set; } public double Y { get; set; } }
-    public class ScaleTransform : Transform { public double ScaleX { get; set; } = 1; public double ScaleY { get; set; } = 1; }
-    public class CompositeTransform : Transform { public double TranslateX { get; set; } public double TranslateY { get; set; } }
-    public class Projection { }
-    public class PlaneProjection : Projection { public double RotationX { get; set; } public double RotationY { get; set; } }
     public class ImageSource { }
-    public enum Stretch { None, Fill, Uniform, UniformToFill }
 }
 
 namespace System.Windows.Media.Imaging
@@ -80,7 +72,6 @@ namespace System.Windows.Media.Animation
     public class Timeline : DependencyObject
     {
         public Duration Duration { get; set; }
-        public TimeSpan? BeginTime { get; set; }
         public event EventHandler Completed;
         internal void RaiseCompleted() { Completed?.Invoke(this, EventArgs.Empty); }
         internal virtual void Finish() { }
@@ -130,7 +121,6 @@ namespace System.Windows.Media.Animation
         }
 
         public void Stop() { running = false; }
-        public void Pause() { }
     }
 }
 
@@ -147,7 +137,6 @@ namespace System.Windows.Threading
 
         public void BeginInvoke(Action action) { lock (queue) queue.Enqueue(action); }
         public void BeginInvoke(Delegate method, params object[] args) { BeginInvoke(() => method.DynamicInvoke(args)); }
-        public bool CheckAccess() { return true; }
 
         /// <summary>Runs queued work, then the timers in order of due time, for at most
         /// maxTicks timer ticks.</summary>

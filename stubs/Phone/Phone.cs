@@ -20,21 +20,17 @@ using System.Windows.Threading;
 
 namespace Microsoft.Phone.Controls
 {
-    public enum SupportedPageOrientation { Portrait, Landscape, PortraitOrLandscape }
 
     public class PhoneApplicationPage : UserControl
     {
         public NavigationService NavigationService { get; internal set; }
         public NavigationContext NavigationContext { get; internal set; }
         public Shell.IApplicationBar ApplicationBar { get; set; }
-        public SupportedPageOrientation SupportedOrientations { get; set; }
-        public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
-        public event EventHandler<CancelEventArgs> BackKeyPress;
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
         protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
-        protected virtual void OnBackKeyPress(CancelEventArgs e) { BackKeyPress?.Invoke(this, e); }
+        protected virtual void OnBackKeyPress(CancelEventArgs e) { }
 
         internal void NavigatedTo(NavigationEventArgs e) { OnNavigatedTo(e); }
         internal void NavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
@@ -166,8 +162,6 @@ namespace Microsoft.Phone.Controls
         event EventHandler Completed;
         void Begin();
         void Stop();
-        void Pause();
-        void Resume();
     }
 
     /// <summary>A transition that finishes at once: Completed is raised through the dispatcher.</summary>
@@ -181,8 +175,6 @@ namespace Microsoft.Phone.Controls
             Dispatcher.Current.BeginInvoke(() => { if (running) { running = false; Completed?.Invoke(this, EventArgs.Empty); } });
         }
         public void Stop() { running = false; }
-        public void Pause() { }
-        public void Resume() { }
     }
 
     public abstract class TransitionElement : DependencyObject
@@ -190,8 +182,8 @@ namespace Microsoft.Phone.Controls
         public ITransition GetTransition(UIElement element) { return new Transition(); }
     }
 
-    public enum SlideTransitionMode { SlideUpFadeIn, SlideUpFadeOut, SlideDownFadeIn, SlideDownFadeOut, SlideLeftFadeIn, SlideLeftFadeOut, SlideRightFadeIn, SlideRightFadeOut }
-    public enum SwivelTransitionMode { ForwardIn, ForwardOut, BackwardIn, BackwardOut, FullScreenIn, FullScreenOut }
+    public enum SlideTransitionMode { SlideUpFadeIn, SlideUpFadeOut, SlideDownFadeIn, SlideDownFadeOut }
+    public enum SwivelTransitionMode { ForwardIn, ForwardOut, FullScreenIn, FullScreenOut }
     public enum TurnstileTransitionMode { ForwardIn, ForwardOut, BackwardIn, BackwardOut }
 
     public class SlideTransition : TransitionElement { public SlideTransitionMode Mode { get; set; } }
@@ -214,8 +206,6 @@ namespace Microsoft.Phone.Controls
     {
         public static void SetNavigationInTransition(UIElement element, NavigationInTransition value) { element.Attached["NavigationInTransition"] = value; }
         public static void SetNavigationOutTransition(UIElement element, NavigationOutTransition value) { element.Attached["NavigationOutTransition"] = value; }
-        public static NavigationInTransition GetNavigationInTransition(UIElement element) { return element.Attached.TryGetValue("NavigationInTransition", out object v) ? (NavigationInTransition)v : null; }
-        public static NavigationOutTransition GetNavigationOutTransition(UIElement element) { return element.Attached.TryGetValue("NavigationOutTransition", out object v) ? (NavigationOutTransition)v : null; }
     }
 
     /// <summary>A menu that the device opens on hold, above the page.</summary>
@@ -225,9 +215,6 @@ namespace Microsoft.Phone.Controls
         internal static ContextMenu Opened_;
         internal UIElement Owner;
 
-        public bool IsZoomEnabled { get; set; } = true;
-        public event RoutedEventHandler Opened;
-        public event RoutedEventHandler Closed;
 
         public bool IsOpen
         {
@@ -235,17 +222,7 @@ namespace Microsoft.Phone.Controls
             set
             {
                 if (value == IsOpen) return;
-                if (value)
-                {
-                    if (Opened_ != null) Opened_.IsOpen = false;
-                    Opened_ = this;
-                    Opened?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-                }
-                else
-                {
-                    Opened_ = null;
-                    Closed?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-                }
+                Opened_ = value ? this : null;
             }
         }
     }
@@ -271,18 +248,10 @@ namespace Microsoft.Phone.Controls
         }
     }
 
-    public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs
-    {
-        public RoutedPropertyChangedEventArgs(T oldValue, T newValue) { OldValue = oldValue; NewValue = newValue; }
-        public T OldValue { get; }
-        public T NewValue { get; }
-    }
-
     public class ToggleSwitch : ContentControl
     {
         private bool? isChecked = false;
         public object Header { get; set; }
-        public Brush SwitchForeground { get; set; }
         public event EventHandler<RoutedEventArgs> Checked;
         public event EventHandler<RoutedEventArgs> Unchecked;
         public event EventHandler<RoutedEventArgs> Click;
@@ -303,7 +272,6 @@ namespace Microsoft.Phone.Controls
 
 namespace Microsoft.Phone.Shell
 {
-    public enum ApplicationBarMode { Default, Minimized }
     public enum IdleDetectionMode { Enabled, Disabled }
 
     public interface IApplicationBar
@@ -311,11 +279,7 @@ namespace Microsoft.Phone.Shell
         bool IsVisible { get; set; }
         bool IsMenuEnabled { get; set; }
         Color BackgroundColor { get; set; }
-        Color ForegroundColor { get; set; }
-        double Opacity { get; set; }
-        ApplicationBarMode Mode { get; set; }
         IList Buttons { get; }
-        IList MenuItems { get; }
     }
 
     [ContentProperty("Buttons")]
@@ -324,24 +288,16 @@ namespace Microsoft.Phone.Shell
         public bool IsVisible { get; set; } = true;
         public bool IsMenuEnabled { get; set; } = true;
         public Color BackgroundColor { get; set; }
-        public Color ForegroundColor { get; set; }
-        public double Opacity { get; set; } = 1;
-        public ApplicationBarMode Mode { get; set; }
         public IList Buttons { get; } = new List<object>();
-        public IList MenuItems { get; } = new List<object>();
     }
 
-    public class ApplicationBarMenuItem
+    public class ApplicationBarIconButton
     {
         public string Text { get; set; }
+        public Uri IconUri { get; set; }
         public bool IsEnabled { get; set; } = true;
         public event EventHandler Click;
         internal void RaiseClick() { Click?.Invoke(this, EventArgs.Empty); }
-    }
-
-    public class ApplicationBarIconButton : ApplicationBarMenuItem
-    {
-        public Uri IconUri { get; set; }
     }
 
     public static class SystemTray
@@ -355,7 +311,7 @@ namespace Microsoft.Phone.Shell
 
     public class LaunchingEventArgs : EventArgs { }
     public class ClosingEventArgs : EventArgs { }
-    public class ActivatedEventArgs : EventArgs { public bool IsApplicationInstancePreserved { get; internal set; } }
+    public class ActivatedEventArgs : EventArgs { }
     public class DeactivatedEventArgs : EventArgs { }
 
     /// <summary>The app's lifetime events, raised by the device.</summary>
@@ -364,8 +320,6 @@ namespace Microsoft.Phone.Shell
         public PhoneApplicationService() { Current = this; }
         public static PhoneApplicationService Current { get; private set; }
         public IdleDetectionMode UserIdleDetectionMode { get; set; }
-        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
-        public IDictionary<string, object> State { get; } = new Dictionary<string, object>();
 
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ClosingEventArgs> Closing;
@@ -374,7 +328,7 @@ namespace Microsoft.Phone.Shell
 
         internal void RaiseLaunching() { Launching?.Invoke(this, new LaunchingEventArgs()); }
         internal void RaiseClosing() { Closing?.Invoke(this, new ClosingEventArgs()); }
-        internal void RaiseActivated() { Activated?.Invoke(this, new ActivatedEventArgs { IsApplicationInstancePreserved = true }); }
+        internal void RaiseActivated() { Activated?.Invoke(this, new ActivatedEventArgs()); }
         internal void RaiseDeactivated() { Deactivated?.Invoke(this, new DeactivatedEventArgs()); }
     }
 }
@@ -390,7 +344,6 @@ namespace Microsoft.Phone.Tasks
     public class EmailComposeTask
     {
         public string To { get; set; }
-        public string Cc { get; set; }
         public string Subject { get; set; }
         public string Body { get; set; }
         public void Show() { Opened.Report("[e-mail to " + To + ": " + Subject + "]\n" + Body); }
@@ -399,28 +352,18 @@ namespace Microsoft.Phone.Tasks
     public class PhoneCallTask
     {
         public string PhoneNumber { get; set; }
-        public string DisplayName { get; set; }
         public void Show() { Opened.Report("[phone call to " + PhoneNumber + "]"); }
     }
-
-    public enum MarketplaceContentType { Applications, Music }
 
     public class MarketplaceDetailTask
     {
         public string ContentIdentifier { get; set; }
-        public MarketplaceContentType ContentType { get; set; }
         public void Show() { Opened.Report("[Marketplace: details of " + (ContentIdentifier ?? "this app") + "]"); }
     }
 
     public class MarketplaceReviewTask
     {
         public void Show() { Opened.Report("[Marketplace: review of this app]"); }
-    }
-
-    public class WebBrowserTask
-    {
-        public Uri Uri { get; set; }
-        public void Show() { Opened.Report("[browser: " + Uri + "]"); }
     }
 }
 
