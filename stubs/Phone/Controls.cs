@@ -173,11 +173,9 @@ namespace System.Windows.Controls.Primitives
                 if (isChecked == value) return;
                 isChecked = value;
                 if (value == true) Checked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-                else Unchecked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
             }
         }
         public event RoutedEventHandler Checked;
-        public event RoutedEventHandler Unchecked;
     }
 
     public class Selector : ItemsControl

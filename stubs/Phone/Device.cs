@@ -313,7 +313,6 @@ namespace PhoneDevice
                     break;
                 case ToggleSwitch toggleSwitch:
                     toggleSwitch.IsChecked = toggleSwitch.IsChecked != true;
-                    toggleSwitch.RaiseClick();
                     break;
                 case TextBox box:
                     box.Focus();

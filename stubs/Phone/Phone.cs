@@ -250,23 +250,8 @@ namespace Microsoft.Phone.Controls
 
     public class ToggleSwitch : ContentControl
     {
-        private bool? isChecked = false;
         public object Header { get; set; }
-        public event EventHandler<RoutedEventArgs> Checked;
-        public event EventHandler<RoutedEventArgs> Unchecked;
-        public event EventHandler<RoutedEventArgs> Click;
-        public bool? IsChecked
-        {
-            get { return isChecked; }
-            set
-            {
-                if (isChecked == value) return;
-                isChecked = value;
-                if (value == true) Checked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-                else Unchecked?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
-            }
-        }
-        internal void RaiseClick() { Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this }); }
+        public bool? IsChecked { get; set; } = false;
     }
 }
 
