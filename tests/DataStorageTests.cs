@@ -326,9 +326,8 @@ namespace Tests
             App.Data.AddGrade(0, 0, 0, 0, "Midterm", "", 45, 50);
             App.Data.AddGrade(0, 0, 0, 1, "HW1", "", 8, 10);
             ClassItem math = App.Data.Years[0].Semesters[0].Classes[0];
-            App.Data.ChangeDropGrade(0, 0, 0, math.WeightCategories[1].Grades[0], true);
 
-            App.Data.EditGrade(0, 0, 0, 0, math.WeightCategories[1].Grades[0], "HW1", "", 6, 10);
+            App.Data.EditGrade(0, 0, 0, 0, Drop(0, 1, 0), "HW1", "", 6, 10);
             Grade moved = App.Data.StorageItems.StoredGrade;
             Assert.True(moved.IsDropGrade);
             Assert.Equal(0.9, math.Grade, 9);
