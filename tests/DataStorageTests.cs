@@ -255,19 +255,22 @@ namespace Tests
             Assert.Equal(classGpa, math.GPA);
         }
 
-        /// <summary>On the scale A 4.0 (90) / B 3.0 (80) / C 2.0 (70) the first band whose GPA the
-        /// target reaches gives the start grade; with rounding up it is lowered to 79.5, which
-        /// still rounds to B. A target under every band writes nothing.</summary>
+        /// <summary>On the scale A+ 4.0 (95) / A 4.0 (90) / B 3.0 (80) / C 2.0 (70) the target
+        /// aims at the start of the last band with the GPA it first reaches; with rounding up it
+        /// is lowered to 89.5, which still rounds to A. A target under every band writes
+        /// nothing.</summary>
         [Theory]
         [InlineData(false, 3.0, 80, "B")]
         [InlineData(false, 3.5, 80, "B")]
         [InlineData(false, 4.0, 90, "A")]
-        [InlineData(true, 3.0, 79.5, "B")]
+        [InlineData(true, 4.5, 89.5, "A")]
         [InlineData(false, 1.0, -1, null)]
-        public void DreamTargetGpaOnACustomScaleAimsAtTheFirstBandReached(bool round, double gpa, double percent, string letter)
+        public void DreamTargetGpaOnACustomScaleAimsAtTheLowestBandOfThatGpa(bool round, double gpa, double percent, string letter)
         {
             Start();
-            AddClass(isRoundGradesUp: round, scales: Scale(), categories: ("All Grades", 100f));
+            List<GradeScale> scales = Scale();
+            scales.Insert(0, new GradeScale { LetterGrade = "A+", StartGrade = 95, EndGrade = 100, GPA = 4 });
+            AddClass(isRoundGradesUp: round, scales: scales, categories: ("All Grades", 100f));
             App.Data.AddGrade(0, 0, 0, 0, "Midterm", "", 60, 100);
             App.Data.AddGrade(0, 0, 0, 0, "Final", "", -1, 100);
 

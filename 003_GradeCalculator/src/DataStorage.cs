@@ -152,12 +152,16 @@ namespace Grade_Calculator
                 if (years[year].Semesters[semester].Classes[index].IsCustomGrades)
                 {
                     // The scan assumes GradeScales is ordered from highest to lowest, as the
-                    // letter lookup in SolveGradeAndGradeLetter also assumes. The first scale
-                    // whose GPA the target reaches is used.
+                    // letter lookup in SolveGradeAndGradeLetter also assumes.
                     for (int i = 0; i < years[year].Semesters[semester].Classes[index].GradeScales.Count; i++)
                     {
                         if (desiredGPA >= years[year].Semesters[semester].Classes[index].GradeScales[i].GPA)
                         {
+                            // From the first scale the target reaches, step on while the next
+                            // has the same GPA: the last of them has the lowest start grade.
+                            while (i + 1 < years[year].Semesters[semester].Classes[index].GradeScales.Count && years[year].Semesters[semester].Classes[index].GradeScales[i + 1].GPA == years[year].Semesters[semester].Classes[index].GradeScales[i].GPA)
+                                i++;
+
                             if (years[year].Semesters[semester].Classes[index].IsRoundGradesUp)
                             {
                                 desiredGrade = years[year].Semesters[semester].Classes[index].GradeScales[i].StartGrade;
