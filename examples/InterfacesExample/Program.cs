@@ -24,6 +24,8 @@ namespace InterfacesExample
             "tap 5", "tap 3", "tap 4", "tap done",
             // ListViewer: tap an entry, then hold another and choose "delete" in its context menu.
             "tap beta", "hold gamma", "tap delete",
+            // Animate slides the empty panel open, then closed.
+            "tap slide",
         };
 
         public static void Main(string[] args)

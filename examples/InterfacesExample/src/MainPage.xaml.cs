@@ -6,12 +6,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Phone.Controls;
+using ClassLibrary;
 using Interfaces;
 
 namespace InterfacesExample
 {
     /// <summary>
-    /// Opens each control of the Interfaces library and prints what it reports.
+    /// Opens each control of the Interfaces library, and slides a panel with ClassLibrary's
+    /// Animate, and prints what it reports.
     /// </summary>
     public partial class MainPage : PhoneApplicationPage
     {
@@ -23,6 +25,7 @@ namespace InterfacesExample
         private KeyboardPopup keyboard;
         private static readonly string[] Menu = { "edit", "delete" };
         private ListViewer listViewer = new ListViewer(Menu);
+        private Animate animate = new Animate();
 
         public MainPage()
         {
@@ -50,6 +53,14 @@ namespace InterfacesExample
             listViewer.SelectionChanged += (sender, e) => Console.WriteLine("ListViewer: entry " + (int)sender + " (" + ((TextBlock)listViewer.SelectedItem).Text + ")");
             listViewer.ContextMenuTapped += (sender, e) => Console.WriteLine("ListViewer: context menu " + (int)sender + " (" + Menu[(int)sender] + ") on entry " + listViewer.SelectedIndex + " (" + ((TextBlock)listViewer.SelectedItem).Text + ")");
             ContentPanel.Children.Add(listViewer.Get);
+
+            // Once open, the panel slides closed again.
+            animate.OpenCompleted += (sender, e) =>
+            {
+                Console.WriteLine("Animate: open completed, height " + spSlide.Height);
+                animate.SlideClosed(spSlide, 200);
+            };
+            animate.CloseCompleted += (sender, e) => Console.WriteLine("Animate: close completed, " + spSlide.Visibility);
         }
 
         private void Calendar_Click(object sender, RoutedEventArgs e)
@@ -70,6 +81,11 @@ namespace InterfacesExample
         private void List_Click(object sender, RoutedEventArgs e)
         {
             listPicker.Show();
+        }
+
+        private void Slide_Click(object sender, RoutedEventArgs e)
+        {
+            animate.SlideOpen(spSlide, svSlide, 100, 200);
         }
 
         private void tbNote_GotFocus(object sender, RoutedEventArgs e)
