@@ -777,7 +777,7 @@ namespace Grade_Calculator
                     // empty.
                     for (int index = 0; index < weightCategories.Count; index++)
                     {
-                        if (index < boolies.Length && !boolies[index] && leftovers.Count > 0)
+                        if (!boolies[index] && leftovers.Count > 0)
                         {
                             for (int index2 = 0; index2 < leftovers[0].Count; index2++)
                                 leftovers[0][index2].WeightCategory = weightCategories[index].Name;
