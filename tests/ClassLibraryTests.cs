@@ -30,6 +30,7 @@ namespace Tests
         [InlineData("room 555 or 1.5 e.g", "room 555 or 1.5 e.g ")]
         [InlineData("pages 555 123", "pages 555 123 ")]
         [InlineData("call 555 jo@example.com", "call 555 <jo@example.com|mailto:jo@example.com> ")]
+        [InlineData("room 555 www.example.com", "room 555 <www.example.com|http://www.example.com> ")]
         public void AddTextLinksAddressesMailHandlesAndPhoneNumbers(string text, string expected)
         {
             Paragraph paragraph = new Paragraph();

@@ -45,6 +45,8 @@ namespace Tests
                 Assert.True(row == i / 7 && column == i % 7, cell + " is cell " + i);
                 Assert.True(first.AddDays(i) == calendar.SelectedDate, cell + " gave " + calendar.SelectedDate.ToShortDateString());
                 Assert.Equal(calendar.SelectedDate.Day.ToString(), text.Text);
+                TextBlock label = (TextBlock)days[i].Children[1];
+                Assert.True(label.Margin.Top == text.Margin.Top + 30, cell + " has its label at " + label.Margin.Top);
                 bool normal = text.Style == Application.Current.Resources["PhoneTextNormalStyle"];
                 Assert.Equal(calendar.SelectedDate.Month == month.Month, normal);
             }
@@ -67,6 +69,9 @@ namespace Tests
             {
                 DateTime month = thisMonth.AddMonths(m);
                 Interfaces.Calendar calendar = new Interfaces.Calendar(month.AddDays(9));
+                // Every day gets a label; those past the two years each side are not kept.
+                for (int d = -1000; d < 1000; d++)
+                    calendar.AddEvent("label", DateTime.Today.AddDays(d));
                 calendar.Show();
                 Grid main = (Grid)Popup.Open.Last().Child;
                 foreach (int step in swipes)
@@ -105,6 +110,46 @@ namespace Tests
                 Assert.Equal(day.ToString(), Assert.Single(rows, r => r.Foreground == Accent).Text);
                 Assert.Equal(day, changed.Last());
             }
+        }
+
+        /// <summary>In slow mode rows swivel in and out one a tick: a close made while the rows are
+        /// still opening closes each picker.</summary>
+        [Fact]
+        public void PickersInSlowModeCloseWhenClosedWhileOpening()
+        {
+            Phone.Start();
+            int closed = 0;
+            DayOfWeekPicker day = new DayOfWeekPicker { UseFastAnimation = false };
+            SimpleListPicker list = new SimpleListPicker("PICK", new List<object> { "a", "b" }) { UseFastAnimation = false };
+            MultipleDayOfWeekPicker days = new MultipleDayOfWeekPicker { UseFastAnimation = false };
+            day.Closing += (s, e) => closed++;
+            list.Closing += (s, e) => closed++;
+            days.Closing += (s, e) => closed++;
+            day.Show();
+            day.Close();
+            list.Show();
+            list.Close();
+            days.Show();
+            days.Close();
+            Dispatcher.Current.RunUntilIdle(1000);
+            Assert.False(day.IsOpen || list.IsOpen || days.IsOpen);
+            Assert.Equal(3, closed);
+        }
+
+        /// <summary>Close shuts the keyboard popup on the timer's tick and tells its subscribers.</summary>
+        [Fact]
+        public void KeyboardPopupClosesOnTheTickAndRaisesClosing()
+        {
+            Phone.Start();
+            KeyboardPopup keyboard = new KeyboardPopup(new List<TextBox> { new TextBox() });
+            int closed = 0;
+            keyboard.Closing += (s, e) => closed++;
+            keyboard.Show();
+            keyboard.Close();
+            Assert.NotEmpty(Popup.Open);
+            Dispatcher.Current.RunUntilIdle(100);
+            Assert.Empty(Popup.Open);
+            Assert.Equal(1, closed);
         }
 
         /// <summary>The title is child 0, so a tapped row gives its index in the list; a set index is

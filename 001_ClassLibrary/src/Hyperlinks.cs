@@ -129,7 +129,7 @@ namespace ClassLibrary
                                     if (!linkName.TrimStart('(').StartsWith("http://", StringComparison.CurrentCultureIgnoreCase) && !linkName.TrimStart('(').StartsWith("https://", StringComparison.CurrentCultureIgnoreCase))
                                         detailHyperLink.NavigateUri = new Uri("http://" + linkName.TrimStart('(').TrimEnd('.', ',', '?', '!', ';', ')'));
                                     else
-                                        detailHyperLink.NavigateUri = new Uri(linkName.TrimEnd('.', ',', '?', '!', ';', ')'));
+                                        detailHyperLink.NavigateUri = new Uri(linkName.TrimStart('(').TrimEnd('.', ',', '?', '!', ';', ')'));
 
                                     detailHyperLink.Inlines.Add(detailArray[i]);
                                     detailsParagraph.Inlines.Add(detailHyperLink);

@@ -503,7 +503,7 @@ namespace Interfaces
 
             // Offsets 0–41 fall inside the 6×7 grid. Today is only highlighted when it falls in
             // the visible range.
-            if (firstDay <= 42 && firstDay >= 0)
+            if (firstDay < 42 && firstDay >= 0)
                 calendar.Children.Insert(0, new Rectangle()
                 {
                     Width = 480.0 / 7 - 2,
@@ -518,7 +518,7 @@ namespace Interfaces
             // distinct from today's solid highlight.
             firstDay = (selectedDate - currentMonth).Days;
 
-            if (firstDay <= 42 && firstDay >= 0)
+            if (firstDay < 42 && firstDay >= 0)
                 calendar.Children.Insert(0, new Rectangle()
                 {
                     Width = 480.0 / 7 - 2,

@@ -443,7 +443,7 @@ namespace Interfaces
 
             // Highlights today only when it falls within the cells counted from the top-left date;
             // otherwise no marker is drawn.
-            if (difference <= 7 * 6 && difference >= 0)
+            if (difference < 7 * 6 && difference >= 0)
             {
                 // Inserted at index 0 so that the rectangle is drawn behind the day text and event
                 // items. It starts at 251, 3 above the row text.
@@ -461,7 +461,7 @@ namespace Interfaces
             // opacity.
             difference = (int)(selectedDate - currentNextMonth).TotalDays;
 
-            if (difference <= 7 * 6 && difference >= 0)
+            if (difference < 7 * 6 && difference >= 0)
             {
                 // Also inserted at index 0, so when today is the selected date both rectangles sit
                 // behind the text and stack on each other.

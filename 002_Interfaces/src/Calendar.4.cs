@@ -85,7 +85,7 @@ namespace Interfaces
                     {
                         Grid innerGrid = new Grid();
                         innerGrid.Children.Add(new TextBlock { Text = "" + currentDate.Day, Margin = new Thickness(4 + i * 68.5714285714285714285714285714286, 254 + 400.0 / 6, 0, 0), Style = (Style)Application.Current.Resources["PhoneTextNormalStyle"] });
-                        addEventsToGrid(events[(currentDate - DateTime.Today).Days + 730], innerGrid, 4 + i * 68.5714285714285714285714285714286, 254);
+                        addEventsToGrid(events[(currentDate - DateTime.Today).Days + 730], innerGrid, 4 + i * 68.5714285714285714285714285714286, 254 + 400.0 / 6);
                         thisMonthDays.Add(innerGrid);
                         thisMonthDays[thisMonthDays.Count - 1].Tap += new EventHandler<GestureEventArgs>(thisMonthDays_Tap);
                         calendar.Children.Add(thisMonthDays[thisMonthDays.Count - 1]);
@@ -305,7 +305,7 @@ namespace Interfaces
             // currentCell / 7. For example, an offset of 10 puts today in column 3, row 1, at left
             // 3 × 68.57 + 1 = 206.7 and top 251 + 66.67 = 317.7.
             int currentCell = (DateTime.Today - currentMonth).Days;
-            if (currentCell <= 42 && currentCell >= 0)
+            if (currentCell < 42 && currentCell >= 0)
             {
                 int zIndexRectangle = 0;
                 Rectangle rec = new Rectangle();
@@ -326,7 +326,7 @@ namespace Interfaces
             // The same cell math marks the chosen date. It uses the full accent colour at 0.35
             // opacity, so it reads differently from today's solid highlight.
             currentCell = (selectedDate - currentMonth).Days;
-            if (currentCell <= 42 && currentCell >= 0)
+            if (currentCell < 42 && currentCell >= 0)
             {
                 int zIndexRectangle = 0;
                 Rectangle rec = new Rectangle();

@@ -48,7 +48,10 @@ namespace Interfaces
 		//Add Events
 		public void AddEvent(string title, DateTime day)
 		{
-			// The slot list is created on the first title for a day and appended to after that.
+			// The slot list is created on the first title for a day and appended to after that. A
+			// day outside the four years of slots is not kept.
+			if ((day.Date - DateTime.Today).Days + 730 < 0 || (day.Date - DateTime.Today).Days + 730 >= events.Length)
+				return;
 			if (events[(day.Date - DateTime.Today).Days + 730] == null)
 				events[(day.Date - DateTime.Today).Days + 730] = new List<string>(new String[] { title });
 			else

@@ -326,7 +326,7 @@ namespace Interfaces
 
             // Add highlight for Today if visible in the window (within 42 days)
             int todayDifference = (DateTime.Today - currentNextMonth).Days;
-            if (todayDifference <= 42 && todayDifference >= 0)
+            if (todayDifference < 42 && todayDifference >= 0)
             {
                 var toInsert = calendarNext.Children;
                 int positionToInsert = 0;
@@ -345,7 +345,7 @@ namespace Interfaces
             }
             // Add Highlight for Selected Day if visible in the window (within 42 days)
             int selectedDifference = (selectedDate - currentNextMonth).Days;
-            if (selectedDifference <= 42 && selectedDifference >= 0)
+            if (selectedDifference < 42 && selectedDifference >= 0)
             {
                 var toInsert = calendarNext.Children;
                 int positionToInsert = 0;

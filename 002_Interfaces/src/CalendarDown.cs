@@ -298,9 +298,9 @@ namespace Interfaces
 			// holds the top-left date rather than the 1st. Cell row is dateIndex / 7 and column is
 			// dateIndex % 7. For example, 17 gives row 2, column 3.
 			int dateIndex = (DateTime.Today - currentMonth).Days;
-			// The range is 0 to 42 inclusive, which allows one index past the last of the 42
-			// cells. The highlight for today sits at full accent opacity.
-			if (dateIndex <= 42 && dateIndex >= 0)
+			// The range is 0 to 41, the 42 cells of the grid. The highlight for today sits at full
+			// accent opacity.
+			if (dateIndex < 42 && dateIndex >= 0)
 			{
 				int index = 0;
 				Rectangle r = new Rectangle();
@@ -318,7 +318,7 @@ namespace Interfaces
 				calendar.Children.Insert(index, r);
 			}
 			dateIndex = (selectedDate - currentMonth).Days;
-			if (dateIndex <= 42 && dateIndex >= 0)
+			if (dateIndex < 42 && dateIndex >= 0)
 			{
 				int index = 0;
 				Rectangle r = new Rectangle();

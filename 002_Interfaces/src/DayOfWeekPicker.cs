@@ -187,7 +187,8 @@ namespace Interfaces
                     {
                         sp.Children[i].Opacity = 0;
                     }
-                    // Each Show creates a new timer every 15 ms and replaces the field reference.
+                    // Each Show creates a new timer every 15 ms and replaces the field reference;
+                    // Close stops the one still running before it does the same.
                     animateTimer = new DispatcherTimer();
                     animateTimer.Interval = new TimeSpan(0, 0, 0, 0, 15);
                     animateTimer.Tick += new EventHandler(animateTimer_Tick);
@@ -249,6 +250,7 @@ namespace Interfaces
                     animateIndex = start;
                     currAnimateCloseIndex = start;
                     end = start + 10;
+                    if (animateTimer != null) animateTimer.Stop();
                     animateTimer = new DispatcherTimer();
                     animateTimer.Interval = new TimeSpan(0, 0, 0, 0, 10);
                     animateTimer.Tick += new EventHandler(animateTimerClose_Tick);

@@ -280,6 +280,9 @@ namespace Interfaces
         {
             if (list.Contains(item))
             {
+                // An item removed above the selection moves the selected item up one place.
+                if (list.IndexOf(item) < selectedIndex)
+                    selectedIndex--;
                 int index = sp.Children.IndexOf(item);
                 if (index > 0 && !list.Contains(sp.Children[index - 1]))
                 {

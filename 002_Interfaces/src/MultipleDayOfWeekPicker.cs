@@ -586,9 +586,10 @@ namespace Interfaces
 
                 this.currAnimateCloseIndex = this.start;
 
-                // A new timer is made on each call. animateIndex and end limit the rows animated
-                // to ten.
+                // A new timer is made on each call, once one still running is stopped.
+                // animateIndex and end limit the rows animated to ten.
                 this.end = this.start + 10;
+                if (this.animateTimer != null) this.animateTimer.Stop();
                 this.animateTimer = new DispatcherTimer();
                 this.animateTimer.Interval = new TimeSpan(0, 0, 0, 0, 10);
                 this.animateTimer.Tick += new EventHandler(animateTimerClose_Tick);

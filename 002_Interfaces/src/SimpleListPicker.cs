@@ -156,7 +156,7 @@ namespace Interfaces
                     // own tick swivels it in, one every 15 ms.
                     for (int i = start; i < sp.Children.Count && i < end; i++) sp.Children[i].Opacity = 0;
                     // A new timer is created on every Show and Close, and each one stops itself
-                    // once its index passes the window.
+                    // once its index passes the window; Close first stops one still running.
                     animateTimer = new DispatcherTimer();
                     animateTimer.Interval = new TimeSpan(0, 0, 0, 0, 15);
                     animateTimer.Tick += new EventHandler(animateTimer_Tick);
@@ -212,6 +212,7 @@ namespace Interfaces
                     // start + 10 are animated out. Show reuses this same window, so reopening
                     // animates the rows that were visible at the last close.
                     end = start + 10;
+                    if (animateTimer != null) animateTimer.Stop();
                     animateTimer = new DispatcherTimer();
                     animateTimer.Interval = new TimeSpan(0, 0, 0, 0, 10);
                     animateTimer.Tick += new EventHandler(animateTimerClose_Tick);
