@@ -1,8 +1,14 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Navigation;
+using System.Windows.Threading;
 using ClassLibrary;
 using Grade_Calculator;
 using Microsoft.Phone.Marketplace;
@@ -64,6 +70,16 @@ namespace Tests
             Run("tap save");
         }
 
+        /// <summary>Taps the delete icons of the page's last two rows in the list named at once,
+        /// before either row has slid closed, as two quick taps do.</summary>
+        private void DeleteLastTwoRowsAtOnce(string icons)
+        {
+            List<Image> list = (List<Image>)device.Page.GetType().GetField(icons, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(device.Page);
+            foreach (Image icon in list.Skip(list.Count - 2).ToList())
+                icon.RaiseTap(new GestureEventArgs());
+            Dispatcher.Current.RunUntilIdle(100);
+        }
+
         /// <summary>The screen shows the texts, one after the other.</summary>
         private static void InOrder(string screen, params string[] texts)
         {
@@ -91,6 +107,12 @@ namespace Tests
                 shown = Run("tap add", "type 1 2025", "type 2 4", "type 3 10", "tap save");
                 Assert.DoesNotContain("Rate Us", shown);
                 InOrder(device.Screen, "Total Credits: 40", "Total GPA: 3.25", "2024 - 3.0 GPA", "Credits: 30", "2025 - 4.0 GPA", "Credits: 10");
+
+                // Credits without a GPA in one year and a GPA without credits in the other: the
+                // total GPA is the one entered.
+                Run("hold 1", "tap delete", "hold 1", "tap delete", "tap add", "type 1 2026", "type 3 30", "tap save",
+                    "tap add", "type 1 2027", "type 2 4", "tap save");
+                InOrder(device.Screen, "Total Credits: 30", "Total GPA: 4.0");
             }
             finally
             {
@@ -144,7 +166,9 @@ namespace Tests
             StartOnClasses();
             Run("tap add", "ok", "type 1 Math", "type 2 4", "tap 3", "tap 4", "tap Weighted Grades?", "type 6 Tests", "type 7 60",
                 "tap Add Weight Category", "type 9 Junk", "type 10 10", "tap Add Weight Category", "type 12 Homework", "type 13 40",
-                "tap 11", "tap save");
+                "tap 11", "tap Add Weight Category", "type 12 X", "tap Add Weight Category", "type 15 Y");
+            DeleteLastTwoRowsAtOnce("weightImages");
+            Run("tap save");
             InOrder(device.Screen, "Math", "no grade");
 
             ClassItem math = App.Data.Years[0].Semesters[0].Classes[0];
@@ -165,7 +189,10 @@ namespace Tests
             // Delete the first twelve of the thirteen default rows, make the one left P from 60 to
             // 100 at 4.0 and add F from 0 to 59 at 0.
             Run(new[] { "tap add", "ok", "type 1 Art", "tap Custom Grade/GPA Intervals?" }.Concat(Enumerable.Repeat("tap 11", 12)).ToArray());
-            Run("type 7 P", "type 8 60", "type 9 100", "type 10 4", "tap Add Grade Category", "type 12 F", "type 13 0", "type 14 59", "type 15 0", "tap save");
+            Run("type 7 P", "type 8 60", "type 9 100", "type 10 4", "tap Add Grade Category", "type 12 F", "type 13 0", "type 14 59", "type 15 0",
+                "tap Add Grade Category", "tap Add Grade Category");
+            DeleteLastTwoRowsAtOnce("gradeImages");
+            Run("tap save");
 
             ClassItem art = App.Data.Years[0].Semesters[0].Classes[0];
             Assert.True(art.IsCustomGrades);
@@ -242,8 +269,12 @@ namespace Tests
             Assert.Contains("45.00 %", device.Screen);
             Run("type 4 50");
             Assert.Contains("90.00 %", device.Screen);
+            // The page is shown again, as when the app resumes on it: the picker lists each
+            // category once.
+            device.Page.NavigatedTo(new NavigationEventArgs(device.Page, null, NavigationMode.Back));
             Run("tap 5");
             InOrder(device.Screen, "SELECT WEIGHT CATEGORY", "Tests", "Homework");
+            Assert.Single(device.Screen.Split('\n'), line => line.Contains("Homework"));
             Run("tap Homework", "tap save");
             InOrder(device.Screen, "A-  90%  4.0 GPA", "Tests - ---", "Homework - 90%", "Quiz | 90%  -  45/50");
 
@@ -372,7 +403,13 @@ namespace Tests
             Start(keepStorage: true);
             string shown = output.ToString();
             Assert.Contains("== message box: Unknown Error ==\nAn unknown error has occurred. Would you like to email the developer?", shown);
-            Assert.Contains("[e-mail to support@developer.example: Grade Calculator: Unknown Error]", shown);
+            Assert.Contains("[e-mail to support@developer.example: Grade Calculator: Unknown Error]\nSystem.InvalidOperationException: There is an error in XML document", shown);
+
+            // An exception that nothing catches offers the same e-mail, with the exception in its
+            // body.
+            Start();
+            Dispatcher.Current.BeginInvoke(() => throw new System.InvalidOperationException("lost"));
+            Assert.Contains("Unknown Error]\nSystem.InvalidOperationException: lost", Run("activate", "ok"));
         }
 
         [Fact]

@@ -511,11 +511,14 @@ namespace Grade_Calculator
 
             Animate a = new Animate();
             a.SlideClosed(spGrades[index], 200);
-            // The index is captured when the icon is tapped, and the lists are only trimmed after
-            // the slide animation completes, so the row stays in the lists while it is still
-            // visible.
+            // The lists are only trimmed after the slide animation completes, so the row stays in
+            // the lists while it is still visible. Its index is looked up again then, as a row
+            // deleted meanwhile shifts the lists; a row already removed is left alone.
             a.CloseCompleted += delegate(object a_sender, EventArgs a_e)
             {
+                index = gradeImages.IndexOf(sender as Image);
+                if (index < 0)
+                    return;
                 // The panel is looked up by index before spGrades.RemoveAt shifts later entries
                 // down, so this removal has to come first.
                 spCustomGrades.Children.Remove(spGrades[index]);
@@ -631,7 +634,11 @@ namespace Grade_Calculator
             {
                 // The same index + 1 offset is used when removing, and the four parallel lists
                 // drop the same index so that row i still means the same name, percent and delete
-                // icon everywhere.
+                // icon everywhere. The index is looked up again, as a row deleted during the
+                // animation shifts the rows; a row already removed is left alone.
+                index = weightImages.IndexOf(sender as Image);
+                if (index < 0)
+                    return;
                 spWeightCategories.Children.RemoveAt(index + 1);
                 spWeights.RemoveAt(index);
                 weights.RemoveAt(index);
@@ -818,9 +825,9 @@ namespace Grade_Calculator
                 for (int i = 0; i < weightsScore.Count; i++)
                     totalWeights += weightsScore[i];
 
-                // The total is compared exactly against 100. For example, 25 + 25 + 50 passes,
-                // while entering 0.25 for each fails, which is what the message warns about.
-                if (totalWeights != 100)
+                // The total, rounded past float error, must be 100. For example, 25 + 25 + 50
+                // passes, while entering 0.25 for each fails, which is what the message warns about.
+                if (Math.Round(totalWeights, 3) != 100)
                 {
                     MessageBox.Show("Your weight category percents must add up to 100% exactly! Remember, enter 25% as \"25\", not \"0.25\"", "Weight Categories", MessageBoxButton.OK);
                     return;

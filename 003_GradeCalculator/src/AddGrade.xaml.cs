@@ -63,7 +63,9 @@ namespace Grade_Calculator
             if (App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories.Count > 1 || !App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[0].Name.Equals("All Grades")) //there is more than 1 category, show the picker // OR there is only 1 category, but it is not called "All Grades"
             {
 
-                // These handlers are attached on each navigation to this page.
+                // Each navigation to this page fills a new picker, so its names and handlers are
+                // not added again to the one already filled.
+                weightPicker = new SimpleListPicker("SELECT WEIGHT CATEGORY");
                 weightPicker.SelectionChanged += (object s, EventArgs args) => //uses a delegate to figure out what to do
                 {
                      tbWeight.Text = App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[weightPicker.SelectedIndex].Name;

@@ -214,7 +214,7 @@ namespace Grade_Calculator
                 EmailComposeTask email = new EmailComposeTask()
                 {
                     Subject = "Grade Calculator: Unknown Error",
-                    Body = e.ToString(),
+                    Body = e.Exception.ToString(),
                     To = "support@developer.example"
                 };
                 email.Show();
@@ -236,7 +236,7 @@ namespace Grade_Calculator
                 EmailComposeTask email = new EmailComposeTask()
                 {
                     Subject = "Grade Calculator: Unknown Error",
-                    Body = e.ToString(),
+                    Body = e.ExceptionObject.ToString(),
                     To = "support@developer.example"
                 };
                 email.Show();

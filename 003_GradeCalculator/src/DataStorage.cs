@@ -688,6 +688,7 @@ namespace Grade_Calculator
                 oldGrade.GradeReceived = gradeReceived;
                 oldGrade.GradeTotal = gradeTotal;
                 oldGrade.GradePercent = gradeReceived == -1 ? -1 : gradeReceived / gradeTotal;
+                oldGrade.SubTitle = (oldGrade.IsDropGrade ? "DROPPED - " : "") + (gradeReceived / gradeTotal).ToString("P") + "  " + details;
                 oldGrade.DreamMode = (gradeReceived == -1);
                 oldGrade.WasChanged = App.IsDreamMode;
 
@@ -1008,11 +1009,11 @@ namespace Grade_Calculator
 
             for (i = 0; i < years[year].Semesters[semester].Classes.Count; i++)
             {
-                if (years[year].Semesters[semester].Classes[i].Grade != -1)
+                // A graded class can still have a GPA of -1 when a custom scale matched no band;
+                // it is then not counted, like an ungraded class.
+                if (years[year].Semesters[semester].Classes[i].Grade != -1 && years[year].Semesters[semester].Classes[i].GPA != -1)
                 {
                     isComplete = true;
-                    // A graded class can still have a GPA of -1 when a custom scale matched no
-                    // band. With credits, it then pulls the weighted sum down by its credits.
                     if (years[year].Semesters[semester].Classes[i].Credits != -1)
                     {
                         classCredits += years[year].Semesters[semester].Classes[i].Credits;

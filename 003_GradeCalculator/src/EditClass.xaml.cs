@@ -452,8 +452,8 @@ namespace Grade_Calculator
         }
 
         /// <summary>
-        /// The row index is taken when the icon is tapped and used after the slide animation
-        /// finishes. The five lists must still line up at that index when the removal runs.
+        /// The row index is looked up again after the slide animation finishes, as a row deleted
+        /// meanwhile shifts the lists; a row already removed is left alone.
         /// </summary>
         private void gradeDelete_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
@@ -462,6 +462,9 @@ namespace Grade_Calculator
             animate.SlideClosed(spGrades[index], 200);
             animate.CloseCompleted += (s, ex) =>
             {
+                index = gradeImages.IndexOf((Image)sender);
+                if (index < 0)
+                    return;
                 // The row panel is removed by reference, so the header child does not shift this
                 // removal. The parallel lists are then trimmed at the same index to stay aligned.
                 spCustomGrades.Children.Remove(spGrades[index]);
@@ -528,8 +531,12 @@ namespace Grade_Calculator
             animate.SlideClosed((StackPanel)spWeightCategories.Children[index + 1], 200);
             animate.CloseCompleted += (s, ex) =>
             {
-                // The panel child and the four list entries are removed together so the lists keep
-                // matching the visible rows.
+                // The index is looked up again, as a row deleted during the animation shifts the
+                // rows; a row already removed is left alone. The panel child and the four list
+                // entries are removed together so the lists keep matching the visible rows.
+                index = weightImages.IndexOf((Image)sender);
+                if (index < 0)
+                    return;
                 spWeightCategories.Children.RemoveAt(index + 1);
                 spWeights.RemoveAt(index);
                 weights.RemoveAt(index);
@@ -664,9 +671,9 @@ namespace Grade_Calculator
                 float totalWeight = 0;
                 for (int index = 0; index < weightPercents.Count; index++)
                     totalWeight += weightPercents[index];
-                // The percents must sum to exactly 100 in float arithmetic, with no tolerance. For
-                // example, 25 + 25 + 50 passes, but 25 + 25 + 40 is rejected.
-                if (totalWeight != 100)
+                // The percents, rounded past float error, must sum to 100. For example, 25 + 25 +
+                // 50 passes, but 25 + 25 + 40 is rejected.
+                if (Math.Round(totalWeight, 3) != 100)
                 {
                     MessageBox.Show("Your weight category percents must add up to 100% exactly! Remember, enter 25% as \"25\", not \"0.25\"", "Weight Categories", MessageBoxButton.OK);
                     return;

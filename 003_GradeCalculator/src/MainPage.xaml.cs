@@ -105,10 +105,12 @@ namespace Grade_Calculator
                 if (hasCredits)
                 {
                     textBlockCredits.Text = "Total Credits: " + sumCredits;
-                    // Can divide by zero if every credited year with a GPA has 0 credits, in which
-                    // case double division yields NaN.
-                    if (hasGPA)
+                    // Years with credits and a GPA are weighed by credits; when there are none, the
+                    // years with a GPA but no credits are averaged.
+                    if (sumCreditsWithGPA > 0)
                         textBlockGPA.Text = "Total GPA: " + (sumGPA / sumCreditsWithGPA).ToString("0.0##");
+                    else if (numOfNonCreditTerms > 0)
+                        textBlockGPA.Text = "Total GPA: " + (sumGPAofNonCreditTerms / numOfNonCreditTerms).ToString("0.0##");
                     else
                         textBlockGPA.Text = "Total GPA: --";
                 }

@@ -13,7 +13,6 @@ namespace System.Windows
         public ApplicationUnhandledExceptionEventArgs(Exception exception) { ExceptionObject = exception; }
         public Exception ExceptionObject { get; }
         public bool Handled { get; set; }
-        public override string ToString() { return ExceptionObject.ToString(); }
     }
 
     public class Settings

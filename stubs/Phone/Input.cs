@@ -86,7 +86,6 @@ namespace System.Windows.Navigation
         public Uri Uri { get; }
         public Exception Exception { get; }
         public bool Handled { get; set; }
-        public override string ToString() { return "Navigation to " + Uri + " failed: " + Exception; }
     }
     public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
 
