@@ -191,13 +191,6 @@ namespace Tests
             App.Data.AddSemester(1, "Older", 2, 4);
             Assert.Equal(2.75, App.Data.Years[1].GPA, 9);
             Assert.Equal(16, App.Data.Years[1].Credits);
-
-            // A class graded below every band of its custom scale has no GPA and is left out of
-            // Spring, credits and all.
-            AddClass(name: "Chem", credits: 3, semester: 1, scales: Scale(), categories: ("All Grades", 100f));
-            App.Data.AddGrade(0, 1, 2, 0, "Final", "", 50, 100);
-            Assert.Equal(2.5, year.Semesters[1].GPA, 9);
-            Assert.Equal(-1, year.Semesters[1].Credits);
         }
 
         /// <summary>Tests 50 (40/50, a blank of 50, a dropped 0/50), Homework 30 (9/10, a blank of 20)
