@@ -304,12 +304,12 @@ namespace Interfaces
                                 new TextBlock()
                                 {
                                     Text = day.Day.ToString(),
-                                    Margin = new Thickness(8 + i * (480.0 / 7), 254, 0, 0),
+                                    Margin = new Thickness(6 + i * (480.0 / 7), 254, 0, 0),
                                     Style = (Style)Application.Current.Resources["PhoneTextNormalStyle"]
                                 }
                             }
                         });
-                        addEventsToGrid(events[(day - DateTime.Today).Days + 730], thisMonthDays.Last(), 8 + i * (480.0 / 7), 254);
+                        addEventsToGrid(events[(day - DateTime.Today).Days + 730], thisMonthDays.Last(), 6 + i * (480.0 / 7), 254);
                         thisMonthDays.Last().Tap += thisMonthDays_Tap;
                         calendar.Children.Add(thisMonthDays.Last());
                         day = day.AddDays(1);

@@ -644,7 +644,7 @@ namespace Grade_Calculator
                 GradeTotal = gradeTotal,
                 GradePercent = gradeReceived == -1 ? -1 : (double)gradeReceived / gradeTotal,
                 WeightCategory = years[year].Semesters[semester].Classes[index].WeightCategories[weightIndex].Name,
-                SubTitle = ((double)gradeReceived / gradeTotal).ToString("P") + "  " + details,
+                SubTitle = (gradeReceived == -1 ? "----" : ((double)gradeReceived / gradeTotal).ToString("P")) + "  " + details,
                 DreamMode = (gradeReceived == -1),
                 WasChanged = App.IsDreamMode
             });
@@ -688,7 +688,7 @@ namespace Grade_Calculator
                 oldGrade.GradeReceived = gradeReceived;
                 oldGrade.GradeTotal = gradeTotal;
                 oldGrade.GradePercent = gradeReceived == -1 ? -1 : gradeReceived / gradeTotal;
-                oldGrade.SubTitle = (oldGrade.IsDropGrade ? "DROPPED - " : "") + (gradeReceived / gradeTotal).ToString("P") + "  " + details;
+                oldGrade.SubTitle = (oldGrade.IsDropGrade ? "DROPPED - " : "") + (gradeReceived == -1 ? "----" : (gradeReceived / gradeTotal).ToString("P")) + "  " + details;
                 oldGrade.DreamMode = (gradeReceived == -1);
                 oldGrade.WasChanged = App.IsDreamMode;
 
@@ -709,7 +709,7 @@ namespace Grade_Calculator
                 {
                     Name = name,
                     Details = details,
-                    SubTitle = (oldGrade.IsDropGrade ? "DROPPED - " : "") + (gradeReceived / gradeTotal).ToString("P") + "  " + details,
+                    SubTitle = (oldGrade.IsDropGrade ? "DROPPED - " : "") + (gradeReceived == -1 ? "----" : (gradeReceived / gradeTotal).ToString("P")) + "  " + details,
                     WeightCategory = years[year].Semesters[semester].Classes[index].WeightCategories[weightIndex].Name,
                     GradePercent = gradeReceived == -1 ? -1 : gradeReceived / gradeTotal,
                     GradeReceived = gradeReceived,
