@@ -24,7 +24,7 @@ namespace ClassLibrary
         private DispatcherTimer timer;
         private int currTimerTime;
         private double currScroll;
-        private double increminteScroll;
+        private double incrementScroll;
 
         private ScrollViewer sv;
         private StackPanel sp;
@@ -56,14 +56,14 @@ namespace ClassLibrary
             currScroll = sv.VerticalOffset;
             // Spreads the distance to the bottom, plus 210 for the growing panel, over the steps;
             // e.g. 420 to go over 20 steps moves 21 per tick.
-            increminteScroll = ((sv.ScrollableHeight + 210.0) - currScroll) / ((double)totalTime / updateScrollInterval);
+            incrementScroll = ((sv.ScrollableHeight + 210.0) - currScroll) / ((double)totalTime / updateScrollInterval);
             timer.Start();
         }
 
         void timerOpen_Tick(object sender, EventArgs e)
         {
             currTimerTime += updateScrollInterval;
-            currScroll += increminteScroll;
+            currScroll += incrementScroll;
             sv.ScrollToVerticalOffset(currScroll);
 
             // Stops after the fixed 200 ms and then raises OpenCompleted.

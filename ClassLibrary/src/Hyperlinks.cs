@@ -29,17 +29,16 @@ namespace ClassLibrary
                      // 0 means no number pending; 1 means a 3-digit group is waiting and 2 a
                      // 6-digit group, so pieces like "555 123 4567" split by spaces join into one
                      // number.
-                     int isSMSNumber = 0;
+                     int pendingNumber = 0;
                      string detailLink = "";
                      string detailString = "";
 
-                     int linkInt = 0;
                      String linkName = "";
                      for (int i = 0; i < detailArray.Length; i++)
                      {
                         // While a number is pending the digits and text gathered so far are kept
                         // for the next word.
-                        if (isSMSNumber == 0)
+                        if (pendingNumber == 0)
                         {
                          detailLink = "";
                          detailString = "";
@@ -62,9 +61,9 @@ namespace ClassLibrary
                         // which is written out as it stood.
                         if (linkName.Contains("@"))
                         {
-                            if (isSMSNumber != 0)
+                            if (pendingNumber != 0)
                             {
-                                isSMSNumber = 0;
+                                pendingNumber = 0;
                                 detailsParagraph.Inlines.Add(detailString);
                             }
                             // @ at the front, after any opening bracket, is treated as a social
@@ -105,9 +104,9 @@ namespace ClassLibrary
                         }
                         else if ((linkName.TrimStart('.').TrimEnd('.').Contains(".")))
                         {
-                            if (isSMSNumber != 0)
+                            if (pendingNumber != 0)
                             {
-                                isSMSNumber = 0;
+                                pendingNumber = 0;
                                 detailsParagraph.Inlines.Add(detailString);
                             }
                             // Tokens of three or fewer characters like "e.g" or "1.5" stay plain
@@ -152,14 +151,14 @@ namespace ClassLibrary
                         || (linkName.TrimEnd('.', ',', '?', '!', ';', ')').Length >= 12
                         && linkName.TrimEnd('.', ',', '?', '!', ';', ')').Length <= 14)))
                         {
-                            if (isSMSNumber == 0)
+                            if (pendingNumber == 0)
                             {
                                 detailsParagraph.Inlines.Add(detailArray[i] + ' ');
                             }
                             else
                             {
                                 detailsParagraph.Inlines.Add(detailString + detailArray[i] + ' ');
-                                isSMSNumber = 0;
+                                pendingNumber = 0;
                             }
                         }
                         else
@@ -179,27 +178,27 @@ namespace ClassLibrary
                             // written out as text, or starts a pending one.
                             if (detailLink.Length == 3)
                             {
-                                if (isSMSNumber == 1)
+                                if (pendingNumber == 1)
                                 {
                                     detailsParagraph.Inlines.Add(detailString);
-                                    isSMSNumber = 0;
+                                    pendingNumber = 0;
                                 }
                                 else
                                 {
-                                    isSMSNumber = 1;
+                                    pendingNumber = 1;
                                     continue;
                                 }
                             }
                             else if (detailLink.Length == 6)
                             {
-                                if (isSMSNumber == 2)
+                                if (pendingNumber == 2)
                                 {
                                     detailsParagraph.Inlines.Add(detailString);
-                                    isSMSNumber = 0;
+                                    pendingNumber = 0;
                                 }
                                 else
                                 {
-                                    isSMSNumber = 2;
+                                    pendingNumber = 2;
                                     continue;
                                 }
                             }
@@ -217,17 +216,17 @@ namespace ClassLibrary
                                 {
                                     detailsParagraph.Inlines.Add(detailString.TrimEnd(' ') + ' ');
                                 }
-                                isSMSNumber = 0;
+                                pendingNumber = 0;
                             }
                             else
                             {
                                 detailsParagraph.Inlines.Add(detailString);
-                                isSMSNumber = 0;
+                                pendingNumber = 0;
                             }
                         }
                      }
                      // Text still held for a number at the end is written out as plain text.
-                     if (isSMSNumber != 0)
+                     if (pendingNumber != 0)
                      {
                          detailsParagraph.Inlines.Add(detailString);
                      }
