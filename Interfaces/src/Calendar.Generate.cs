@@ -499,32 +499,32 @@ namespace Interfaces
 
             // Offset of today from the top-left cell. Column is offset % 7 and row is offset / 7.
             // For example, offset 10 gives column 3, row 1, with the top at 251 + 66.67.
-            int firstDay = (DateTime.Today - currentMonth).Days;
+            int dateIndex = (DateTime.Today - currentMonth).Days;
 
             // Offsets 0–41 fall inside the 6×7 grid. Today is only highlighted when it falls in
             // the visible range.
-            if (firstDay < 42 && firstDay >= 0)
+            if (dateIndex < 42 && dateIndex >= 0)
                 calendar.Children.Insert(0, new Rectangle()
                 {
                     Width = 480.0 / 7 - 2,
                     Height = 400.0 / 6 - 2,
                     Fill = (Brush)Application.Current.Resources["PhoneAccentBrush"],
-                    Margin = new Thickness((firstDay % 7) * (480.0 / 7) + 1, 251 + firstDay / 7 * 400.0 / 6, 0, 0),
+                    Margin = new Thickness((dateIndex % 7) * (480.0 / 7) + 1, 251 + dateIndex / 7 * 400.0 / 6, 0, 0),
                     VerticalAlignment = VerticalAlignment.Top,
                     HorizontalAlignment = HorizontalAlignment.Left
                 });
 
             // Same cell arithmetic for the selected date. It is drawn at 0.35 opacity so it stays
             // distinct from today's solid highlight.
-            firstDay = (selectedDate - currentMonth).Days;
+            dateIndex = (selectedDate - currentMonth).Days;
 
-            if (firstDay < 42 && firstDay >= 0)
+            if (dateIndex < 42 && dateIndex >= 0)
                 calendar.Children.Insert(0, new Rectangle()
                 {
                     Width = 480.0 / 7 - 2,
                     Height = 400.0 / 6 - 2,
                     Fill = (Brush)Application.Current.Resources["PhoneAccentBrush"],
-                    Margin = new Thickness((firstDay % 7) * (480.0 / 7) + 1, 251 + firstDay / 7 * 400.0 / 6, 0, 0),
+                    Margin = new Thickness((dateIndex % 7) * (480.0 / 7) + 1, 251 + dateIndex / 7 * 400.0 / 6, 0, 0),
                     VerticalAlignment = VerticalAlignment.Top,
                     HorizontalAlignment = HorizontalAlignment.Left,
                     Opacity = 0.35

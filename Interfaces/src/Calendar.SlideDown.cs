@@ -328,8 +328,6 @@ namespace Interfaces
             int todayDifference = (DateTime.Today - currentNextMonth).Days;
             if (todayDifference < 42 && todayDifference >= 0)
             {
-                var toInsert = calendarNext.Children;
-                int positionToInsert = 0;
                 Rectangle rect = new Rectangle();
                 // The highlight is 2 narrower than the column and a little shorter than the row,
                 // with a 1 offset, so neighbouring highlights leave a gap between them.
@@ -341,14 +339,12 @@ namespace Interfaces
                 rect.HorizontalAlignment = HorizontalAlignment.Left;
                 // Inserting at index 0 draws the rectangle behind the day numbers and event cells,
                 // which are added earlier but placed later in the child list.
-                toInsert.Insert(positionToInsert, rect);
+                calendarNext.Children.Insert(0, rect);
             }
             // Add Highlight for Selected Day if visible in the window (within 42 days)
             int selectedDifference = (selectedDate - currentNextMonth).Days;
             if (selectedDifference < 42 && selectedDifference >= 0)
             {
-                var toInsert = calendarNext.Children;
-                int positionToInsert = 0;
                 Rectangle rect = new Rectangle();
                 rect.Width = 66.57142857142857;
                 rect.Height = 64.66666666666667;
@@ -359,7 +355,7 @@ namespace Interfaces
                 // The lower opacity distinguishes the selected day from today. When both are the
                 // same day, the full-strength today rectangle sits on top.
                 rect.Opacity = .35;
-                toInsert.Insert(positionToInsert, rect);
+                calendarNext.Children.Insert(0, rect);
             }
 
             // Slide the new one up visible on screen

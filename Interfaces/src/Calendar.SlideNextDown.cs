@@ -302,7 +302,6 @@ namespace Interfaces
 			// accent opacity.
 			if (dateIndex < 42 && dateIndex >= 0)
 			{
-				int index = 0;
 				Rectangle r = new Rectangle();
 				r.Width = ((double)480 / 7) - 2;
 				r.Height = ((double)400 / 6) - 2;
@@ -315,12 +314,11 @@ namespace Interfaces
 				r.HorizontalAlignment = HorizontalAlignment.Left;
 				// Inserted at index 0 so the rectangle is drawn below the day numbers and events
 				// added earlier.
-				calendar.Children.Insert(index, r);
+				calendar.Children.Insert(0, r);
 			}
 			dateIndex = (selectedDate - currentMonth).Days;
 			if (dateIndex < 42 && dateIndex >= 0)
 			{
-				int index = 0;
 				Rectangle r = new Rectangle();
 				r.Width = ((double)480 / 7) - 2;
 				r.Height = ((double)400 / 6) - 2;
@@ -331,7 +329,7 @@ namespace Interfaces
 				// The selected date uses the same accent at 35% opacity. Because it is inserted
 				// first, it ends up under today's rectangle when both fall on the same day.
 				r.Opacity = 0.35;
-				calendar.Children.Insert(index, r);
+				calendar.Children.Insert(0, r);
 			}
 			SlideTransition t1 = new SlideTransition();
 			t1.Mode = SlideTransitionMode.SlideDownFadeIn;

@@ -307,7 +307,6 @@ namespace Interfaces
             int currentCell = (DateTime.Today - currentMonth).Days;
             if (currentCell < 42 && currentCell >= 0)
             {
-                int zIndexRectangle = 0;
                 Rectangle rec = new Rectangle();
                 // The highlight is 2 units narrower than a column and 2 units shorter than a row
                 // (64.67 = 66.67 − 2). The +1 in the left margin centres it horizontally in the
@@ -321,14 +320,13 @@ namespace Interfaces
                 rec.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                 // Inserting at index 0 draws the rectangle behind every day cell, so the numbers
                 // and events stay visible on top.
-                calendar.Children.Insert(zIndexRectangle, rec);
+                calendar.Children.Insert(0, rec);
             }
             // The same cell math marks the chosen date. It uses the full accent colour at 0.35
             // opacity, so it reads differently from today's solid highlight.
             currentCell = (selectedDate - currentMonth).Days;
             if (currentCell < 42 && currentCell >= 0)
             {
-                int zIndexRectangle = 0;
                 Rectangle rec = new Rectangle();
                 rec.Width = 66.5714285714285714285714285714286;
                 rec.Height = 64.6666666666666666666666666666667;
@@ -339,7 +337,7 @@ namespace Interfaces
                 rec.Opacity = 0.35;
                 // This is also inserted at index 0, after today's rectangle. When the two
                 // coincide, it therefore sits beneath today's highlight.
-                calendar.Children.Insert(zIndexRectangle, rec);
+                calendar.Children.Insert(0, rec);
             }
 
             // Slide the newly built grid in, while calendarNext is still fading out above it.

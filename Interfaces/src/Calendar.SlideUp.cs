@@ -61,15 +61,15 @@ namespace Interfaces
 
             // Keep the month number now, because counter is moved back into the previous month
             // before the days are drawn.
-            int bMonth = counter.Month;
+            int currentMonthNumber = counter.Month;
 
-            string bDay;
+            string firstDayName;
             // Set only when the month starts on a Sunday, which adds a whole row of previous-month
             // days. The row count below then starts one row lower.
             bool addedPrevRow = false;
             //Two main possibilities, that the first of a month is the first day of the week
             //Or it isn't. 
-            if ((bDay = counter.DayOfWeek.ToString()) != null)
+            if ((firstDayName = counter.DayOfWeek.ToString()) != null)
             {
                 // Converts the English day name into a Sunday-first column, 0 to 6. This is also
                 // the number of leading days taken from the previous month.
@@ -80,7 +80,7 @@ namespace Interfaces
                 , {"Wednesday",3}
                 , {"Thursday",4}
                 , {"Friday",5}
-                , {"Saturday",6}}[bDay])
+                , {"Saturday",6}}[firstDayName])
                 {
                     // The month starts on Sunday, so a full leading row from the previous month is
                     // drawn and the 1st falls in the second row. currentNextMonth moves back 7
@@ -365,11 +365,11 @@ namespace Interfaces
             if (addedPrevRow) rowIndex = 1;
             // Draws the rest of the month one row at a time. The inner loop can stop partway
             // through a row when the month ends, leaving i2 below 7.
-            while (counter.Month == bMonth)
+            while (counter.Month == currentMonthNumber)
             {
                 // counter is advanced by the for header, so every path through here moves exactly
                 // one day per cell.
-                for (i2 = 0; i2 < 7 && counter.Month == bMonth; i2++, counter = counter.AddDays(1))
+                for (i2 = 0; i2 < 7 && counter.Month == currentMonthNumber; i2++, counter = counter.AddDays(1))
                 {
                     Grid g = new Grid();
                     TextBlock t = new TextBlock

@@ -53,16 +53,16 @@ namespace Interfaces
 			}
 		}
 
-		private EventHandler linesChanged;
+		private EventHandler lineBreakChanged;
 		public event EventHandler LineBreakChanged
 		{
 			add
 			{
-				linesChanged += value;
+				lineBreakChanged += value;
 			}
 			remove
 			{
-				linesChanged -= value;
+				lineBreakChanged -= value;
 			}
 		}
 
@@ -258,8 +258,8 @@ namespace Interfaces
 
 		private void lineKeyboard_Tap(object sender, System.Windows.Input.GestureEventArgs e)
 		{
-			if (linesChanged != null)
-				linesChanged(null, new EventArgs());
+			if (lineBreakChanged != null)
+				lineBreakChanged(null, new EventArgs());
 
 			for (int i = 0; i < textBoxes.Count; i++)
 			{

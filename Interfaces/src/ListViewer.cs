@@ -167,7 +167,7 @@ namespace Interfaces
 
         #endregion
 
-        #region Methodss
+        #region Methods
 
         /// <summary>
         /// Returns the root ScrollViewer, which is the element to place in a page.

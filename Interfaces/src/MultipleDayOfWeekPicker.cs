@@ -332,16 +332,14 @@ namespace Interfaces
             // and all seven rows.
             this.end = 10;
 
-            List<string> templist = new List<string>();
-            templist.Add("Monday");
-            templist.Add("Tuesday");
-            templist.Add("Wednesday");
-            templist.Add("Thursday");
-            templist.Add("Friday");
-            templist.Add("Saturday");
-            templist.Add("Sunday");
+            this.list.Add("Monday");
+            this.list.Add("Tuesday");
+            this.list.Add("Wednesday");
+            this.list.Add("Thursday");
+            this.list.Add("Friday");
+            this.list.Add("Saturday");
+            this.list.Add("Sunday");
 
-            this.list = templist;
             // This must run after list is set, because it builds one row per entry of list.
             GeneratePopup();
         }
@@ -364,13 +362,11 @@ namespace Interfaces
             // this runs again.
             this.sp.Children.Clear();
 
-            var children = this.sp.Children;
-
             // Title
             TextBlock title = new TextBlock() { Text = this.title, Style = Application.Current.Resources["PhoneTextNormalStyle"] as Style };
             title.Margin = new Thickness(20, 50, 0, 22);
             title.FontWeight = FontWeights.Bold;
-            children.Add(title);
+            this.sp.Children.Add(title);
 
             // Option stack panels
             for (int i = 0; i < list.Count; i++)
@@ -390,7 +386,6 @@ namespace Interfaces
                 });
 
                 item.Children.Add(checkBox);
-                var itemChildren = item.Children;
                 
                 TextBlock text = new TextBlock() { Text = this.list[i].ToString(), Style = Application.Current.Resources["PhoneTextExtraLargeStyle"] as Style };
                 text.Height = 92;
@@ -399,7 +394,7 @@ namespace Interfaces
                 text.Margin = (i == list.Count - 1) ? new Thickness(12, 12, 12, 50) : new Thickness(12, 12, 12, 0);
                 text.Foreground = Application.Current.Resources["PhoneForegroundBrush"] as Brush;
 
-                itemChildren.Add(text);
+                item.Children.Add(text);
 
                 this.sp.Children.Add(item);
 
@@ -420,7 +415,7 @@ namespace Interfaces
 
             CheckBox checkBox = (sender as StackPanel).Children[0] as CheckBox;
 
-            (((sender as StackPanel).Children[0] as CheckBox).IsChecked) = !checkBox.IsChecked;
+            checkBox.IsChecked = !checkBox.IsChecked;
 
             this.allowCheckChange = false;
         }
