@@ -18,21 +18,21 @@ namespace Grade_Calculator
         {
             if (tbYear.Text.Equals(""))
             { MessageBox.Show("You must enter a name for your year! Enter something like Freshman or 2012 for example.", "No Name", MessageBoxButton.OK); return; }
-            double g;
-            float f;
+            double gpa;
+            float credits;
             // A blank GPA or credits box is stored as -1, meaning "not set"; other pages show -1
             // as NONE or --.
             if (tbGPA.Text.Equals(""))
-            { g = -1; }
-            else if (!Double.TryParse(tbGPA.Text, out g))
+            { gpa = -1; }
+            else if (!Double.TryParse(tbGPA.Text, out gpa))
             { MessageBox.Show("Your GPA value must be a valid number. If you don't want to set your GPA, simply leave the box blank.", "GPA Error", MessageBoxButton.OK); return; }
             if (tbCredits.Text.Equals(""))
-            { f = -1; }
-            else if (!float.TryParse(tbCredits.Text, out f))
+            { credits = -1; }
+            else if (!float.TryParse(tbCredits.Text, out credits))
             { MessageBox.Show("Your credits value must be a valid number. If you don't want to set your credits, simply leave the box blank!", "Credits Error", MessageBoxButton.OK); return; }
             // This runs only after every input has passed validation, so a rejected value adds
             // nothing.
-            App.Data.AddYear(tbYear.Text, g, f);
+            App.Data.AddYear(tbYear.Text, gpa, credits);
             // The slide-out transition is set only on save; cancelling keeps the default.
             TransitionService.SetNavigationOutTransition(this, App.navOutSlide);
             NavigationService.GoBack();

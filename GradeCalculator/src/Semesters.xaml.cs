@@ -18,8 +18,7 @@ namespace Grade_Calculator
         public Semesters()
         {
             // The order of these entries fixes the numbers the context menu handler switches on.
-            string[] x = new string[] {"edit", "delete" };
-            semesters = new ListViewer(x);
+            semesters = new ListViewer(new string[] {"edit", "delete" });
 
             semesters.StackPanelMargin = new Thickness(0, 24, 0, 50);
 

@@ -22,12 +22,12 @@ namespace Grade_Calculator
 
             // A GPA of -1 marks a year with no GPA. Otherwise "0.0##" always keeps one decimal and
             // at most three: 4 gives "4.0", 3.66667 gives "3.667".
-            TextBlock ttt = new TextBlock();
-            ttt.Text = (App.Data.Years[year].GPA == -1) ? App.Data.Years[year].Name + " - no GPA" : App.Data.Years[year].Name + " - " + App.Data.Years[year].GPA.ToString("0.0##") + " GPA";
-            ttt.Style = (Style)(Application.Current.Resources["PhoneTextExtraLargeStyle"]);
-            ttt.FontFamily = new System.Windows.Media.FontFamily("Segoe WP Light");
-            ttt.FontSize = 38;
-            yearPanel.Children.Add(ttt);
+            TextBlock yearTitle = new TextBlock();
+            yearTitle.Text = (App.Data.Years[year].GPA == -1) ? App.Data.Years[year].Name + " - no GPA" : App.Data.Years[year].Name + " - " + App.Data.Years[year].GPA.ToString("0.0##") + " GPA";
+            yearTitle.Style = (Style)(Application.Current.Resources["PhoneTextExtraLargeStyle"]);
+            yearTitle.FontFamily = new System.Windows.Media.FontFamily("Segoe WP Light");
+            yearTitle.FontSize = 38;
+            yearPanel.Children.Add(yearTitle);
 
             // Each name is followed by a comma and two spaces. The trim below removes the trailing
             // separator, so "Fall,  Spring,  " becomes "Fall,  Spring".
@@ -70,12 +70,12 @@ namespace Grade_Calculator
             StackPanel semesterPanel = new StackPanel();
             semesterPanel.Margin = new Thickness(0, 6, 0, 6);
 
-            TextBlock ttt = new TextBlock();
-            ttt.Text = (App.Data.Years[year].Semesters[semester].GPA == -1) ? App.Data.Years[year].Semesters[semester].Name + " - no GPA" : App.Data.Years[year].Semesters[semester].Name + " - " + App.Data.Years[year].Semesters[semester].GPA.ToString("0.0##") + " GPA";
-            ttt.Style = (Style)(Application.Current.Resources["PhoneTextExtraLargeStyle"]);
-            ttt.FontFamily = new System.Windows.Media.FontFamily("Segoe WP Light");
-            ttt.FontSize = 38;
-            semesterPanel.Children.Add(ttt);
+            TextBlock semesterTitle = new TextBlock();
+            semesterTitle.Text = (App.Data.Years[year].Semesters[semester].GPA == -1) ? App.Data.Years[year].Semesters[semester].Name + " - no GPA" : App.Data.Years[year].Semesters[semester].Name + " - " + App.Data.Years[year].Semesters[semester].GPA.ToString("0.0##") + " GPA";
+            semesterTitle.Style = (Style)(Application.Current.Resources["PhoneTextExtraLargeStyle"]);
+            semesterTitle.FontFamily = new System.Windows.Media.FontFamily("Segoe WP Light");
+            semesterTitle.FontSize = 38;
+            semesterPanel.Children.Add(semesterTitle);
 
             string classNames = "";
             for (int i = 0; i < App.Data.Years[year].Semesters[semester].Classes.Count; i++)
@@ -96,12 +96,12 @@ namespace Grade_Calculator
                 classNames = (App.Data.Years[year].Semesters[semester].Credits != -1) ? "Credits: " + App.Data.Years[year].Semesters[semester].Credits : "Credits: NONE";
             }
 
-            TextBlock yearDescription = new TextBlock();
-            yearDescription.Text = classNames;
-            yearDescription.Style = (Style)(Application.Current.Resources["PhoneTextSubtleStyle"]);
-            yearDescription.Height = 28;
-            yearDescription.Margin = new Thickness(12, -4, 0, 0);
-            semesterPanel.Children.Add(yearDescription);
+            TextBlock semesterDescription = new TextBlock();
+            semesterDescription.Text = classNames;
+            semesterDescription.Style = (Style)(Application.Current.Resources["PhoneTextSubtleStyle"]);
+            semesterDescription.Height = 28;
+            semesterDescription.Margin = new Thickness(12, -4, 0, 0);
+            semesterPanel.Children.Add(semesterDescription);
 
             return semesterPanel;
         }
