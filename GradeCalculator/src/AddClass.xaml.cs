@@ -26,7 +26,7 @@ namespace Grade_Calculator
         private StackPanel spWeightCategories;
         private Button addWeightCategory;
         private Button addGradeCategory;
-        private BitmapImage myBit;
+        private BitmapImage deleteIcon;
         private int year;
         private int semester;
         private StackPanel spCustomGrades;
@@ -36,8 +36,8 @@ namespace Grade_Calculator
         // Custom Grade Values
         private List<StackPanel> spGrades;
         private List<TextBox> gradeLetters;
-        private List<TextBox> grade1;
-        private List<TextBox> grade2;
+        private List<TextBox> startGrades;
+        private List<TextBox> endGrades;
         private List<TextBox> gpas;
         private List<Image> gradeImages;
 
@@ -134,7 +134,7 @@ namespace Grade_Calculator
             spWeightCategories.Children.Add(weightLabelPanel);
 
             // Delete bitmap
-            myBit = new BitmapImage() { UriSource = (Visibility)Application.Current.Resources["PhoneDarkThemeVisibility"] == Visibility.Visible ? new Uri("/Images/appbar.delete.rest.png", UriKind.Relative) : new Uri("/Images/appbar.deletelight.rest.png", UriKind.Relative) };
+            deleteIcon = new BitmapImage() { UriSource = (Visibility)Application.Current.Resources["PhoneDarkThemeVisibility"] == Visibility.Visible ? new Uri("/Images/appbar.delete.rest.png", UriKind.Relative) : new Uri("/Images/appbar.deletelight.rest.png", UriKind.Relative) };
 
             weights = new List<TextBox>();
             percents = new List<TextBox>();
@@ -151,7 +151,7 @@ namespace Grade_Calculator
                 percents.Add(new TextBox() { Width = 100, Margin = new Thickness(12, 0, 0, 12), InputScope = inputScopeNumber });
                 spWeights[0].Children.Add(percents[0]);
 
-                weightImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 10) });
+                weightImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 10) });
                 weightImages[0].Tap += new EventHandler<GestureEventArgs>(weightImages_Tap);
                 spWeights[0].Children.Add(weightImages[0]);
 
@@ -198,26 +198,26 @@ namespace Grade_Calculator
             gradeImages = new List<Image>();
             gpas = new List<TextBox>();
             spGrades = new List<StackPanel>();
-            grade1 = new List<TextBox>();
-            grade2 = new List<TextBox>();
+            startGrades = new List<TextBox>();
+            endGrades = new List<TextBox>();
             gradeLetters = new List<TextBox>();
             spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
 
                 gradeLetters.Add(new TextBox() { Width=80, InputScope=inputScope, Text="A+" });
                 spGrades[spGrades.Count-1].Children.Add(gradeLetters[gradeLetters.Count-1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="97", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade1[grade1.Count-1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="97", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(startGrades[startGrades.Count-1]);
 
-                grade2.Add(new TextBox() { Width = 80, InputScope=inputScopeNumber, Text="100", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width = 80, InputScope=inputScopeNumber, Text="100", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 // A+ GPA
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="4.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count-1].Children.Add(gpas[gpas.Count - 1]);
 
                 // Garbage can
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                 
@@ -231,16 +231,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="A" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="93", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count-1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="93", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count-1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="96", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade2[grade2.Count-1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="96", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(endGrades[endGrades.Count-1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="4.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count-1].Children.Add(gpas[gpas.Count-1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count-1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count-1].Children.Add(gradeImages[gradeImages.Count-1]);
 
@@ -254,16 +254,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="A-" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="90", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="90", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="92", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="92", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="4.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count-1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count-1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count-1].Children.Add(gradeImages[gradeImages.Count-1]);
 
@@ -276,16 +276,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="B+" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="87", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="87", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="89", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="89", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="3.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count-1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count-1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count-1].Children.Add(gradeImages[gradeImages.Count-1]);
 
@@ -298,16 +298,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="B" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="83", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="83", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="86", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="86", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="3.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count-1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count-1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count-1].Children.Add(gradeImages[gradeImages.Count-1]);
 
@@ -320,16 +320,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="B-" }); 
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="80", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade1[grade1.Count-1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="80", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(startGrades[startGrades.Count-1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="82", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count-1].Children.Add(grade2[grade2.Count-1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="82", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count-1].Children.Add(endGrades[endGrades.Count-1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="3.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count-1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count-1].Children.Add(gradeImages[gradeImages.Count-1]);
 
@@ -342,16 +342,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="C+" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="77", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="77", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="79", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="79", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="2.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count-1].Children.Add(gradeImages[gradeImages.Count-1]);
 
@@ -364,16 +364,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="C" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="73", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count-1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="73", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count-1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="76", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count-1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="76", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count-1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="2.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
                 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count-1]);
 
@@ -387,16 +387,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="C-" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="70", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count-1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="70", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count-1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="72", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count-1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="72", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count-1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="2.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
 
@@ -409,16 +409,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="D+" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="67", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="67", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="69", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="69", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="1.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
 
@@ -431,16 +431,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="D" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="63", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="63", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="66", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="66", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="1.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
 
@@ -453,16 +453,16 @@ namespace Grade_Calculator
                 gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="D-" });
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="60", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="60", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="62", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="62", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="1.0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
 
@@ -476,16 +476,16 @@ namespace Grade_Calculator
                 spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
                 // F starts at 0 so the default scale covers every percent down to zero.
-                grade1.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="0", Margin=new Thickness(30,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
+                startGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="0", Margin=new Thickness(30,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
 
-                grade2.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="59", Margin=new Thickness(10,0,0,0) });
-                spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                endGrades.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="59", Margin=new Thickness(10,0,0,0) });
+                spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
 
                 gpas.Add(new TextBox() { Width=80, InputScope=inputScopeNumber, Text="0", Margin=new Thickness(30,0,0,0) });
                 spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
 
-                gradeImages.Add(new Image() { Source=myBit, Margin=new Thickness(0, 0, 0, 5) });
+                gradeImages.Add(new Image() { Source=deleteIcon, Margin=new Thickness(0, 0, 0, 5) });
                 gradeImages[gradeImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
                 spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
 
@@ -524,8 +524,8 @@ namespace Grade_Calculator
                 spCustomGrades.Children.Remove(spGrades[index]);
                 spGrades.RemoveAt(index);
                 gradeImages.RemoveAt(index);
-                grade1.RemoveAt(index);
-                grade2.RemoveAt(index);
+                startGrades.RemoveAt(index);
+                endGrades.RemoveAt(index);
                 gpas.RemoveAt(index);
                 gradeLetters.RemoveAt(index);
             };
@@ -562,16 +562,16 @@ namespace Grade_Calculator
             gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope });
             spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
 
-            grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(30, 0, 0, 0) });
-            spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
+            startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(30, 0, 0, 0) });
+            spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
 
-            grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(10, 0, 0, 0) });
-            spGrades.Last().Children.Add(grade2[grade2.Count - 1]);
+            endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(10, 0, 0, 0) });
+            spGrades.Last().Children.Add(endGrades[endGrades.Count - 1]);
 
             gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(30, 0, 0, 0) });
             spGrades.Last().Children.Add(gpas[gpas.Count - 1]);
 
-            gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5), Height = 48 });
+            gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5), Height = 48 });
             gradeImages.Last().Tap += new EventHandler<GestureEventArgs>(gradeDelete_Tap);
             spGrades.Last().Children.Add(gradeImages[gradeImages.Count - 1]);
 
@@ -612,7 +612,7 @@ namespace Grade_Calculator
             percents.Add(new TextBox() { Width = 100, Margin = new Thickness(12, 0, 0, 12), InputScope = inputScopeNumber });
             spWeights[spWeights.Count - 1].Children.Add(percents[percents.Count - 1]);
 
-            weightImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 10) });
+            weightImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 10) });
             weightImages[weightImages.Count - 1].Tap += new EventHandler<GestureEventArgs>(weightImages_Tap);
             spWeights[spWeights.Count - 1].Children.Add(weightImages[weightImages.Count - 1]);
 
@@ -706,21 +706,21 @@ namespace Grade_Calculator
             }
             
             // Check custom grade scale is not blank
-            List<float> grade1s = new List<float>();
-            List<float> grade2s = new List<float>();
+            List<float> startGradesList = new List<float>();
+            List<float> endGradesList = new List<float>();
             List<float> gpasList = new List<float>();
             float result;
             if (checkBoxGrades.IsChecked == true)
             {
                 // Check grade scale is not empty
-                if (grade1.Count < 1)
+                if (startGrades.Count < 1)
                 {
                     MessageBox.Show("You must have at least one custom grade scale if you are going to use custom grades! Otherwise, just uncheck the Custom Grade Scale box.", "Custom Grade Scale", MessageBoxButton.OK);
                     return;
                 }
 
                 // Iterate through custom grade scale and ensure each value is valid and appropriate for the scale
-                for (int i = 0; i < grade1.Count; i++)
+                for (int i = 0; i < startGrades.Count; i++)
                 {
                     // Check they are given a letter grade
                     if (gradeLetters[i].Text.Equals(""))
@@ -730,20 +730,20 @@ namespace Grade_Calculator
                     }
 
                     // Check if it is a valid number
-                    if (float.TryParse(grade1[i].Text, out result) == false)
+                    if (float.TryParse(startGrades[i].Text, out result) == false)
                     {
                         MessageBox.Show("Your custom grading scale values must be valid numbers! (Decimals are okay)", "Error", MessageBoxButton.OK);
                         return;
                     }
                     else
                     {
-                        // grade1s grows by exactly one entry per row before this comparison, so
-                        // grade1s[i - 1] is always the previous row's start.
-                        grade1s.Add(result);
+                        // startGradesList grows by exactly one entry per row before this comparison, so
+                        // startGradesList[i - 1] is always the previous row's start.
+                        startGradesList.Add(result);
                     }
 
                     // Check that grades are listed from most to least for the grade percent
-                    if (i > 0 && result >= grade1s[i - 1])
+                    if (i > 0 && result >= startGradesList[i - 1])
                     {
                         MessageBox.Show("Each starting grade percent must be less than the previous grade!", "Grade Percents", MessageBoxButton.OK);
                         return;
@@ -752,14 +752,14 @@ namespace Grade_Calculator
 
 
                     // Check if it is a valid number
-                    if (float.TryParse(grade2[i].Text, out result) == false)
+                    if (float.TryParse(endGrades[i].Text, out result) == false)
                     {
                         MessageBox.Show("Your custom grading scale values must be valid numbers! (Decimals are okay)", "Error", MessageBoxButton.OK);
                         return;
                     }
                     else
                     {
-                        grade2s.Add(result);
+                        endGradesList.Add(result);
                     }
 
 
@@ -842,11 +842,11 @@ namespace Grade_Calculator
             List<GradeScale> grades = new List<GradeScale>();
             if (checkBoxGrades.IsChecked == true)
             {
-                // This relies on the validation loop above having filled grade1s, grade2s and
+                // This relies on the validation loop above having filled startGradesList, endGradesList and
                 // gpasList with one entry per row. Both blocks run only under the same checkbox
                 // state.
-                for (int i = 0; i < grade1.Count; i++)
-                    grades.Add(new GradeScale() { LetterGrade = gradeLetters[i].Text, GPA = gpasList[i], StartGrade = grade1s[i], EndGrade = grade2s[i] });
+                for (int i = 0; i < startGrades.Count; i++)
+                    grades.Add(new GradeScale() { LetterGrade = gradeLetters[i].Text, GPA = gpasList[i], StartGrade = startGradesList[i], EndGrade = endGradesList[i] });
             }
 
             // Create weights list

@@ -26,7 +26,7 @@ namespace Grade_Calculator
         CheckBox checkBoxWeighted, checkBoxGrades;
         StackPanel spWeightCategories, spCustomGrades;
         Button addWeightCategory, addGradeCategory;
-        BitmapImage myBit;
+        BitmapImage deleteIcon;
 
         Interfaces.DayOfWeekPicker dayPicker;
         ToggleSwitch toggleGradeRounding, toggleGradeAverage;
@@ -39,7 +39,7 @@ namespace Grade_Calculator
         List<TextBox> textBoxRooms;
         List<Image> imageDeletes;
         List<StackPanel> spGrades;
-        List<TextBox> gradeLetters, grade1, grade2, gpas;
+        List<TextBox> gradeLetters, startGrades, endGrades, gpas;
         List<Image> gradeImages;
         List<TextBox> weights, percents;
         List<StackPanel> spWeights;
@@ -149,7 +149,7 @@ namespace Grade_Calculator
                     spWeightCategories.Children.Add(spWeightCategoriesTitle);
                     // One bitmap, chosen by theme, is shared by every delete icon on the page,
                     // both for weight rows and for grade rows.
-                    myBit = new BitmapImage() { UriSource = (Visibility)Application.Current.Resources["PhoneDarkThemeVisibility"] == Visibility.Visible ? new Uri("/Images/appbar.delete.rest.png", UriKind.Relative) : new Uri("/Images/appbar.deletelight.rest.png", UriKind.Relative) };
+                    deleteIcon = new BitmapImage() { UriSource = (Visibility)Application.Current.Resources["PhoneDarkThemeVisibility"] == Visibility.Visible ? new Uri("/Images/appbar.delete.rest.png", UriKind.Relative) : new Uri("/Images/appbar.deletelight.rest.png", UriKind.Relative) };
                     weights = new List<TextBox>();
                     percents = new List<TextBox>();
                     spWeights = new List<StackPanel>();
@@ -167,7 +167,7 @@ namespace Grade_Calculator
                             spWeights[spWeights.Count - 1].Children.Add(weights[weights.Count - 1]);
                             percents.Add(new TextBox() { Width = 100, Margin = new Thickness(12, 0, 0, 12), InputScope = inputScopeNumber, Text = "" + App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[index].WeightPercent });
                             spWeights[spWeights.Count - 1].Children.Add(percents[percents.Count - 1]);
-                            weightImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 10) });
+                            weightImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 10) });
                             weightImages[weightImages.Count - 1].Tap += weightImages_Tap;
                             spWeights[spWeights.Count - 1].Children.Add(weightImages[weightImages.Count - 1]);
                             spWeightCategories.Children.Add(spWeights[spWeights.Count - 1]);
@@ -181,7 +181,7 @@ namespace Grade_Calculator
                         spWeights[0].Children.Add(weights[0]);
                         percents.Add(new TextBox() { Width = 100, Margin = new Thickness(12, 0, 0, 12), InputScope = inputScopeNumber });
                         spWeights[0].Children.Add(percents[0]);
-                        weightImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 10) });
+                        weightImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 10) });
                         weightImages[0].Tap += weightImages_Tap;
                         spWeights[0].Children.Add(weightImages[0]);
                         spWeightCategories.Children.Add(spWeights[0]);
@@ -219,8 +219,8 @@ namespace Grade_Calculator
                     gradeImages = new List<Image>();
                     gpas = new List<TextBox>();
                     spGrades = new List<StackPanel>();
-                    grade1 = new List<TextBox>();
-                    grade2 = new List<TextBox>();
+                    startGrades = new List<TextBox>();
+                    endGrades = new List<TextBox>();
                     gradeLetters = new List<TextBox>();
                     // A class already using custom grades shows its stored scale rows in stored
                     // order. Otherwise the panel is pre-filled with a standard scale as a starting
@@ -232,13 +232,13 @@ namespace Grade_Calculator
                             spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                             gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = App.Data.Years[year].Semesters[semester].Classes[classIndex].GradeScales[index].LetterGrade });
                             spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                            grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "" + App.Data.Years[year].Semesters[semester].Classes[classIndex].GradeScales[index].StartGrade, Margin = new Thickness(30, 0, 0, 0) });
-                            spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                            grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "" + App.Data.Years[year].Semesters[semester].Classes[classIndex].GradeScales[index].EndGrade, Margin = new Thickness(10, 0, 0, 0) });
-                            spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                            startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "" + App.Data.Years[year].Semesters[semester].Classes[classIndex].GradeScales[index].StartGrade, Margin = new Thickness(30, 0, 0, 0) });
+                            spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                            endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "" + App.Data.Years[year].Semesters[semester].Classes[classIndex].GradeScales[index].EndGrade, Margin = new Thickness(10, 0, 0, 0) });
+                            spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                             gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "" + App.Data.Years[year].Semesters[semester].Classes[classIndex].GradeScales[index].GPA, Margin = new Thickness(30, 0, 0, 0) });
                             spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                            gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                            gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                             gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                             spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                             spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
@@ -249,169 +249,169 @@ namespace Grade_Calculator
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text="A+" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "97", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "100", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "97", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "100", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "4.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "A" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "93", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "96", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "93", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "96", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "4.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "A-" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "90", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "92", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "90", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "92", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "4.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "B+" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "87", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "89", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "87", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "89", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "3.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "B" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "83", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "86", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "83", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "86", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "3.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "B-" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "80", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "82", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "80", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "82", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "3.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "C+" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "77", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "79", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "77", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "79", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "2.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "C" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "73", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "76", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "73", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "76", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "2.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "C-" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "70", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "72", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "70", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "72", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "2.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "D+" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "67", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "69", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "67", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "69", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "1.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "D" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "63", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "66", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "63", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "66", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "1.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "D-" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "60", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "62", Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "60", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "62", Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "1.0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
                         spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
                         gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope, Text = "F" });
                         spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-                        grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "0", Margin = new Thickness(30, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-                        grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = ""+59, Margin = new Thickness(10, 0, 0, 0) });
-                        spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+                        startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "0", Margin = new Thickness(30, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+                        endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = ""+59, Margin = new Thickness(10, 0, 0, 0) });
+                        spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
                         gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Text = "0", Margin = new Thickness(30, 0, 0, 0) });
                         spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-                        gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+                        gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
                         gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
                         spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
                         spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
@@ -439,13 +439,13 @@ namespace Grade_Calculator
             spGrades.Add(new StackPanel() { Orientation = Orientation.Horizontal });
             gradeLetters.Add(new TextBox() { Width = 80, InputScope = inputScope });
             spGrades[spGrades.Count - 1].Children.Add(gradeLetters[gradeLetters.Count - 1]);
-            grade1.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(30, 0, 0, 0) });
-            spGrades[spGrades.Count - 1].Children.Add(grade1[grade1.Count - 1]);
-            grade2.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(10, 0, 0, 0) });
-            spGrades[spGrades.Count - 1].Children.Add(grade2[grade2.Count - 1]);
+            startGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(30, 0, 0, 0) });
+            spGrades[spGrades.Count - 1].Children.Add(startGrades[startGrades.Count - 1]);
+            endGrades.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(10, 0, 0, 0) });
+            spGrades[spGrades.Count - 1].Children.Add(endGrades[endGrades.Count - 1]);
             gpas.Add(new TextBox() { Width = 80, InputScope = inputScopeNumber, Margin = new Thickness(30, 0, 0, 0) });
             spGrades[spGrades.Count - 1].Children.Add(gpas[gpas.Count - 1]);
-            gradeImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 5) });
+            gradeImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 5) });
             gradeImages[gradeImages.Count - 1].Tap += gradeDelete_Tap;
             spGrades[spGrades.Count - 1].Children.Add(gradeImages[gradeImages.Count - 1]);
             spCustomGrades.Children.Add(spGrades[spGrades.Count - 1]);
@@ -470,8 +470,8 @@ namespace Grade_Calculator
                 spCustomGrades.Children.Remove(spGrades[index]);
                 spGrades.RemoveAt(index);
                 gradeImages.RemoveAt(index);
-                grade1.RemoveAt(index);
-                grade2.RemoveAt(index);
+                startGrades.RemoveAt(index);
+                endGrades.RemoveAt(index);
                 gpas.RemoveAt(index);
                 gradeLetters.RemoveAt(index);
             };
@@ -503,7 +503,7 @@ namespace Grade_Calculator
             spWeights[spWeights.Count - 1].Children.Add(weights[weights.Count - 1]);
             percents.Add(new TextBox() { Width = 100, Margin = new Thickness(12, 0, 0, 12), InputScope = inputScopeNumber });
             spWeights[spWeights.Count - 1].Children.Add(percents[percents.Count - 1]);
-            weightImages.Add(new Image() { Source = myBit, Margin = new Thickness(0, 0, 0, 10) });
+            weightImages.Add(new Image() { Source = deleteIcon, Margin = new Thickness(0, 0, 0, 10) });
             weightImages[weightImages.Count - 1].Tap += weightImages_Tap;
             spWeights[spWeights.Count - 1].Children.Add(weightImages[weightImages.Count - 1]);
             spWeightCategories.Children.Add(spWeights[spWeights.Count - 1]);
@@ -598,19 +598,19 @@ namespace Grade_Calculator
             float checkFloat;
             if ((bool)checkBoxGrades.IsChecked) // check grade scales
             {
-                if (grade1.Count < 1)
+                if (startGrades.Count < 1)
                 {
                     MessageBox.Show("You must have at least one custom grade scale if you are going to use custom grades! Otherwise, just uncheck the Custom Grade Scale box.", "Custom Grade Scale", MessageBoxButton.OK);
                     return;
                 }
-                for (int index = 0; index < grade1.Count; index++)
+                for (int index = 0; index < startGrades.Count; index++)
                 {
                     if (gradeLetters[index].Text.Equals(""))
                     {
                         MessageBox.Show("Each custom grading scale must have a corresponding letter grade!", "Error", MessageBoxButton.OK);
                         return;
                     }
-                    if (!float.TryParse(grade1[index].Text, out checkFloat))
+                    if (!float.TryParse(startGrades[index].Text, out checkFloat))
                     {
                         MessageBox.Show("Your custom grading scale values must be valid numbers! (Decimals are okay)", "Error", MessageBoxButton.OK);
                         return;
@@ -624,7 +624,7 @@ namespace Grade_Calculator
                         MessageBox.Show("Each starting grade percent must be less than the previous grade!", "Grade Percents", MessageBoxButton.OK);
                         return;
                     }
-                    if (!float.TryParse(grade2[index].Text, out checkFloat))
+                    if (!float.TryParse(endGrades[index].Text, out checkFloat))
                     {
                         MessageBox.Show("Your custom grading scale values must be valid numbers! (Decimals are okay)", "Error", MessageBoxButton.OK);
                         return;
@@ -687,7 +687,7 @@ namespace Grade_Calculator
                 List<GradeScale> gradeScales = new List<GradeScale>();
                 if ((bool)checkBoxGrades.IsChecked)
                 {
-                    for (int index = 0; index < grade1.Count; index++)
+                    for (int index = 0; index < startGrades.Count; index++)
                     {
                         gradeScales.Add(new GradeScale()
                         {
@@ -746,22 +746,22 @@ namespace Grade_Calculator
                 }
                 else
                 {
-                    // For each old category, ints holds the index of the new row with exactly the
+                    // For each old category, matchedRows holds the index of the new row with exactly the
                     // same name, or -1 if there is none. If two new rows share a name, the later
                     // row wins.
-                    int[] ints = new int[App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories.Count];
-                    for (int index = 0; index < ints.Length; index++)
-                        ints[index] = -1;
+                    int[] matchedRows = new int[App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories.Count];
+                    for (int index = 0; index < matchedRows.Length; index++)
+                        matchedRows[index] = -1;
                     List<List<Grade>> leftovers = new List<List<Grade>>();
-                    // boolies marks which new categories received grades by name match.
-                    bool[] boolies = new bool[weightCategories.Count];
+                    // hasMatchedGrades marks which new categories received grades by name match.
+                    bool[] hasMatchedGrades = new bool[weightCategories.Count];
                     for (int index = 0; index < App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories.Count; index++)
                     {
                         for (int index2 = 0; index2 < weights.Count; index2++)
                         {
                             if (weights[index2].Text.Equals(App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[index].Name))
                             {
-                                ints[index] = index2;
+                                matchedRows[index] = index2;
                             }
                         }
                     }
@@ -770,10 +770,10 @@ namespace Grade_Calculator
                     // leftovers in old order.
                     for (int index = 0; index < App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories.Count; index++)
                     {
-                        if (ints[index] != -1)
+                        if (matchedRows[index] != -1)
                         {
-                            weightCategories[ints[index]].Grades = App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[index].Grades;
-                            boolies[ints[index]] = true;
+                            weightCategories[matchedRows[index]].Grades = App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[index].Grades;
+                            hasMatchedGrades[matchedRows[index]] = true;
                         }
                         else
                             leftovers.Add(App.Data.Years[year].Semesters[semester].Classes[classIndex].WeightCategories[index].Grades);
@@ -784,7 +784,7 @@ namespace Grade_Calculator
                     // empty.
                     for (int index = 0; index < weightCategories.Count; index++)
                     {
-                        if (!boolies[index] && leftovers.Count > 0)
+                        if (!hasMatchedGrades[index] && leftovers.Count > 0)
                         {
                             for (int index2 = 0; index2 < leftovers[0].Count; index2++)
                                 leftovers[0][index2].WeightCategory = weightCategories[index].Name;
