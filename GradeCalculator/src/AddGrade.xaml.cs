@@ -154,15 +154,15 @@ namespace Grade_Calculator
         }
     }
 
-    private void newTaskNameTextBox_Loaded(object sender, RoutedEventArgs e)
+    private void textBoxTitle_Loaded(object sender, RoutedEventArgs e)
     {
-        if (newTaskNameTextBox.Text.Equals(""))
+        if (textBoxTitle.Text.Equals(""))
         {
-            newTaskNameTextBox.Focus();
+            textBoxTitle.Focus();
         }
     }
 
-    private void newTaskNameTextBox_KeyDown(object sender, KeyEventArgs e)
+    private void textBoxTitle_KeyDown(object sender, KeyEventArgs e)
         {
         if(e.Key == Key.Enter)
         {
@@ -276,7 +276,7 @@ namespace Grade_Calculator
 
     private void appBarOkButton_Click(object sender, EventArgs e)
     {
-        if(newTaskNameTextBox.Text.Equals(""))
+        if(textBoxTitle.Text.Equals(""))
         {
             MessageBox.Show("You must enter a title!", "No Title", MessageBoxButton.OK);
             return;
@@ -293,7 +293,7 @@ namespace Grade_Calculator
             grade = -1;
         }
         // When the picker is hidden, its SelectedIndex is passed unchanged.
-        App.Data.AddGrade(year, semester, classIndex, weightPicker.SelectedIndex, newTaskNameTextBox.Text, textBoxDetails.Text, grade, total);
+        App.Data.AddGrade(year, semester, classIndex, weightPicker.SelectedIndex, textBoxTitle.Text, textBoxDetails.Text, grade, total);
 
         NavigationService.GoBack();
     }

@@ -22,7 +22,7 @@ namespace Grade_Calculator
         /// The grade to edit is read from shared storage when the page is built, before navigation
         /// arrives.
         /// </summary>
-        private Grade gradeItem = (Grade)App.Data.StorageItems.StoredGrade;
+        private Grade gradeItem = App.Data.StorageItems.StoredGrade;
         private Popup popupWeights = new Popup();
 
 
@@ -54,7 +54,7 @@ namespace Grade_Calculator
             // and class.
             weightIndex = App.Data.LocateGradeWeightCategory(year, semester, classIndex, gradeItem);
             
-            newTaskNameTextBox.Text = gradeItem.Name;
+            textBoxTitle.Text = gradeItem.Name;
             textBoxDetails.Text = gradeItem.Details;
             // A stored grade of -1 means none was entered, and it is shown as an empty box.
             textBoxGrade.Text = gradeItem.GradeReceived == -1 ? "" : gradeItem.GradeReceived.ToString();
@@ -168,7 +168,7 @@ namespace Grade_Calculator
 
         }
 
-        private void newTaskNameTextBox_KeyDown(object sender, KeyEventArgs e)
+        private void textBoxTitle_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Enter)
             {
@@ -234,7 +234,7 @@ namespace Grade_Calculator
 
         private void appBarOkButton_Click(object sender, EventArgs e)
         {
-            if (newTaskNameTextBox.Text.Equals(""))
+            if (textBoxTitle.Text.Equals(""))
             {
                 MessageBox.Show("You must enter a title!", "No Title", MessageBoxButton.OK);
                 return;
@@ -247,7 +247,7 @@ namespace Grade_Calculator
             if (textBoxGrade.Text.Equals(""))
                 grade = -1;
 
-            App.Data.EditGrade(year, semester, classIndex, weightIndex, gradeItem, newTaskNameTextBox.Text, textBoxDetails.Text, grade, total);
+            App.Data.EditGrade(year, semester, classIndex, weightIndex, gradeItem, textBoxTitle.Text, textBoxDetails.Text, grade, total);
             this.NavigationService.GoBack();
         }
 
