@@ -41,18 +41,18 @@ namespace Grade_Calculator
         {
             base.OnNavigatedTo(e);
 
-            string item = "";
+            string value = "";
             // Get the index of the item to display.
-            if (NavigationContext.QueryString.TryGetValue("year", out item))
+            if (NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // The "year" value carries all three indexes, e.g. "2semester=1class=0". Year is
                 // the text before the first 's', which gives 2.
-                year = int.Parse(item.Substring(0, item.IndexOf('s')));
+                year = int.Parse(value.Substring(0, value.IndexOf('s')));
                 // Semester is the text between the first '=' and the first 'c'; in
                 // "2semester=1class=0" that is 1.
-                semester = int.Parse(item.Substring(item.IndexOf('=')+1, item.IndexOf('c')-item.IndexOf('=')-1));
+                semester = int.Parse(value.Substring(value.IndexOf('=')+1, value.IndexOf('c')-value.IndexOf('=')-1));
                 // The class index is the text after the last '=', which gives 0.
-                classIndex= int.Parse(item.Substring(item.LastIndexOf('=')+1));
+                classIndex= int.Parse(value.Substring(value.LastIndexOf('=')+1));
 
                 ApplicationTitle.Text = App.Data.Years[year].Semesters[semester].Classes[classIndex].Name.ToUpper();
             }

@@ -22,12 +22,12 @@ namespace Grade_Calculator
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
-            String selectedIndex = "";
+            String value = "";
             // If "year" is absent, year stays 0 and the semester is added to the first year.
-            if (this.NavigationContext.QueryString.TryGetValue("year", out selectedIndex))
+            if (this.NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // Parse throws on a malformed value. The value comes from app-built URIs.
-                year = Int32.Parse(selectedIndex);
+                year = Int32.Parse(value);
             }
         }
 

@@ -58,14 +58,14 @@ namespace Grade_Calculator
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
-            string temp;
-            if (NavigationContext.QueryString.TryGetValue("year", out temp))
+            string value;
+            if (NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // The value looks like "2semester=1" because the URI has no '&': the year is the
                 // text before the first 's' (2).
-                year = int.Parse(temp.Substring(0, temp.IndexOf("s")));
+                year = int.Parse(value.Substring(0, value.IndexOf("s")));
                 // The semester is the text after the first '=' (1).
-                semester = int.Parse(temp.Substring(temp.IndexOf("=") + 1));
+                semester = int.Parse(value.Substring(value.IndexOf("=") + 1));
             }
             if (App.IsClassUpdated)
             {

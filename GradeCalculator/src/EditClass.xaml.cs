@@ -73,21 +73,21 @@ namespace Grade_Calculator
         {
             base.OnNavigatedTo(e);
 
-            string str = "";
-            if (NavigationContext.QueryString.TryGetValue("year", out str))
+            string value = "";
+            if (NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // The "year" value carries all three indices: the year is the digits before the
                 // first 's', the semester lies between the first '=' and the first 'c', and the
                 // class index follows the last '='. For example, a value shaped like "2s=1c=4"
                 // gives year 2, semester 1 and class 4.
-                year = int.Parse(str.Substring(0, str.IndexOf('s')));
+                year = int.Parse(value.Substring(0, value.IndexOf('s')));
                 // This needs an '=' before the first 'c'. Otherwise the length is negative and
                 // Substring throws.
-                semester = int.Parse(str.Substring(str.IndexOf('=') + 1, str.IndexOf('c') - str.IndexOf('=') - 1));
+                semester = int.Parse(value.Substring(value.IndexOf('=') + 1, value.IndexOf('c') - value.IndexOf('=') - 1));
                 // The indices are parsed again on every navigation, but the controls below are
                 // built only once. A later return to this page therefore keeps whatever the
                 // student had typed rather than reloading the stored class.
-                classIndex = int.Parse(str.Substring(str.LastIndexOf('=') + 1));
+                classIndex = int.Parse(value.Substring(value.LastIndexOf('=') + 1));
 
                 // The controls are built only on the first arrival. After that, NotLoaded is
                 // false, so coming back from another page does not add a second set of rows to

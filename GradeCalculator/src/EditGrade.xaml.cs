@@ -39,15 +39,15 @@ namespace Grade_Calculator
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
-            string index = "";
-            if (this.NavigationContext.QueryString.TryGetValue("year", out index))
+            string value = "";
+            if (this.NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // The value is parsed by position: the year number runs up to the first 's', the
                 // semester sits between the first '=' and the first 'c', and the class index
                 // follows the last '='. Any other layout throws.
-                year = Int32.Parse(index.Substring(0, index.IndexOf('s')));
-                semester = Int32.Parse(index.Substring(index.IndexOf('=') + 1, index.IndexOf('c') - index.IndexOf('=') - 1));
-                classIndex = Int32.Parse(index.Substring(index.LastIndexOf('=') + 1));
+                year = Int32.Parse(value.Substring(0, value.IndexOf('s')));
+                semester = Int32.Parse(value.Substring(value.IndexOf('=') + 1, value.IndexOf('c') - value.IndexOf('=') - 1));
+                classIndex = Int32.Parse(value.Substring(value.LastIndexOf('=') + 1));
             }
 
             // This runs even when no "year" key is present, and then uses zero for year, semester

@@ -20,14 +20,14 @@ namespace Grade_Calculator
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
-            string input;
-            if (NavigationContext.QueryString.TryGetValue("year", out input))
+            string value;
+            if (NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // The query value holds both indexes; the year is the number before the first "s"
                 // and the semester is the number after the first "=". A value with no "s" or "="
                 // makes Parse throw.
-                year = Int32.Parse(input.Substring(0, input.IndexOf("s")));
-                semester = Int32.Parse(input.Substring(input.IndexOf("=") + 1));
+                year = Int32.Parse(value.Substring(0, value.IndexOf("s")));
+                semester = Int32.Parse(value.Substring(value.IndexOf("=") + 1));
                 
                 tbSemester.Text = App.Data.Years[year].Semesters[semester].Name;
             }

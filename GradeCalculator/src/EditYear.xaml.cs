@@ -21,12 +21,12 @@ namespace Grade_Calculator
         }
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
-            string temp;
+            string value;
             // Without a "year" value the field keeps its default of 0, so saving edits the first
             // year.
-            if (NavigationContext.QueryString.TryGetValue("year", out temp))
+            if (NavigationContext.QueryString.TryGetValue("year", out value))
             {
-                year = int.Parse(temp);
+                year = int.Parse(value);
                 tbYear.Text = App.Data.Years[year].Name.ToString();
             }
         }

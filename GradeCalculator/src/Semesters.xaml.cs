@@ -71,13 +71,13 @@ namespace Grade_Calculator
         {
             
 
-            string item;
+            string value;
             // Get the index of the item to display.
-            if (NavigationContext.QueryString.TryGetValue("year", out item))
+            if (NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // The year index is kept in a field because the delete handler calls OnNavigatedTo
                 // with no new query string.
-                year = int.Parse(item);
+                year = int.Parse(value);
             }
             
 

@@ -43,16 +43,16 @@ namespace Grade_Calculator
 
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
-            string n = "";
-            if (NavigationContext.QueryString.TryGetValue("year", out n))
+            string value = "";
+            if (NavigationContext.QueryString.TryGetValue("year", out value))
             {
                 // The URI has no '&' separators, so "year" holds the whole tail, e.g.
                 // "3semester=1class=4". The year is the text before the first 's': 3.
-                year = int.Parse(n.Substring(0, n.IndexOf('s')));
+                year = int.Parse(value.Substring(0, value.IndexOf('s')));
                 // The semester is the text between the first '=' and the first 'c': here 1.
-                semester = int.Parse(n.Substring(n.IndexOf('=') + 1, n.IndexOf('c') - n.IndexOf('=') - 1));
+                semester = int.Parse(value.Substring(value.IndexOf('=') + 1, value.IndexOf('c') - value.IndexOf('=') - 1));
                 // The class index is the text after the last '=': here 4.
-                classIndex = int.Parse(n.Substring(n.LastIndexOf('=') + 1));
+                classIndex = int.Parse(value.Substring(value.LastIndexOf('=') + 1));
             }
             if (App.IsGradeInClassUpdated)
             {
