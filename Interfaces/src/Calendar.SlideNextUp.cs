@@ -243,7 +243,7 @@ namespace Interfaces
             // each column is 480/7 = 68.57 wide.
             double spacer = 320.66666666666666666666666666667;
             int above = 0;
-            int l = 0;
+            int column = 0;
 
             // above counts rows below the second row. When the Sunday case has already used the
             // second row, filling continues one row lower.
@@ -253,13 +253,13 @@ namespace Interfaces
             // including the row on which the month ends.
             while (currentDate.Month == monthCurrent)
             {
-                // The inner loop stops early when the month ends mid-row. l is then the first free
+                // The inner loop stops early when the month ends mid-row. column is then the first free
                 // column of that last row, or 7 if the row was filled exactly.
-                for (l = 0; l < 7 && (currentDate.Month == monthCurrent); l++, currentDate = currentDate.AddDays(1))
+                for (column = 0; column < 7 && (currentDate.Month == monthCurrent); column++, currentDate = currentDate.AddDays(1))
                 {
                     Grid innerGrid = new Grid();
-                    innerGrid.Children.Add(new TextBlock { Text = "" + currentDate.Day, Margin = new Thickness(6 + l * 68.5714285714285714285714285714286, spacer + above * (400.0 / 6), 0, 0), Style = (Style)Application.Current.Resources["PhoneTextNormalStyle"] });
-                    addEventsToGrid(events[(currentDate - DateTime.Today).Days + 730], innerGrid, 6 + l * 68.5714285714285714285714285714286, spacer + above * (400.0 / 6));
+                    innerGrid.Children.Add(new TextBlock { Text = "" + currentDate.Day, Margin = new Thickness(6 + column * 68.5714285714285714285714285714286, spacer + above * (400.0 / 6), 0, 0), Style = (Style)Application.Current.Resources["PhoneTextNormalStyle"] });
+                    addEventsToGrid(events[(currentDate - DateTime.Today).Days + 730], innerGrid, 6 + column * 68.5714285714285714285714285714286, spacer + above * (400.0 / 6));
                     thisMonthDays.Add(innerGrid);
                     thisMonthDays[thisMonthDays.Count - 1].Tap += new EventHandler<GestureEventArgs>(thisMonthDays_Tap);
                     calendar.Children.Add(thisMonthDays[thisMonthDays.Count - 1]);
@@ -268,11 +268,11 @@ namespace Interfaces
             }
             // If the month ended mid-row, step back to that row so the trailing greyed days share
             // it.
-            if (l != 7)
+            if (column != 7)
                 above--;
-            // Fill the rest of the last row with greyed days of the following month. When l is 7
+            // Fill the rest of the last row with greyed days of the following month. When column is 7
             // this loop does nothing.
-            for (int i = l; i < 7; i++)
+            for (int i = column; i < 7; i++)
             {
                 Grid innerGrid = new Grid();
                 innerGrid.Children.Add(new TextBlock { Text = "" + currentDate.Day, Margin = new Thickness(6 + i * 68.5714285714285714285714285714286, spacer + above * (400.0 / 6), 0, 0), Style = (Style)Application.Current.Resources["PhoneTextSubtleStyle"] });
@@ -284,7 +284,7 @@ namespace Interfaces
             }
             // Move past the row completed by the trailing days, restoring the count of rows used
             // below the second.
-            if (l != 7)
+            if (column != 7)
                 above++;
 
             // above of 5 means six rows in total. A shorter month gets one extra greyed row, so

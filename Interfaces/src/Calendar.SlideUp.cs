@@ -360,26 +360,26 @@ namespace Interfaces
             double yLoc = 254 + 400.0 / 6.0;
             // Counts rows below the first completed week; each row adds 400/6 to yLoc.
             int rowIndex = 0;
-            int i2 = 0;
+            int column = 0;
             //Add however many rows and days we need starting at the row after the one we just completed
             if (addedPrevRow) rowIndex = 1;
             // Draws the rest of the month one row at a time. The inner loop can stop partway
-            // through a row when the month ends, leaving i2 below 7.
+            // through a row when the month ends, leaving column below 7.
             while (counter.Month == currentMonthNumber)
             {
                 // counter is advanced by the for header, so every path through here moves exactly
                 // one day per cell.
-                for (i2 = 0; i2 < 7 && counter.Month == currentMonthNumber; i2++, counter = counter.AddDays(1))
+                for (column = 0; column < 7 && counter.Month == currentMonthNumber; column++, counter = counter.AddDays(1))
                 {
                     Grid g = new Grid();
                     TextBlock t = new TextBlock
                     {
                         Text = counter.Day + ""
                     };
-                    t.Margin = new Thickness(6 + i2 * (68 + 4.0 / 7.0), yLoc + (rowIndex * (400.0 / 6.0)), 0, 0);
+                    t.Margin = new Thickness(6 + column * (68 + 4.0 / 7.0), yLoc + (rowIndex * (400.0 / 6.0)), 0, 0);
                     t.Style = (Style)Application.Current.Resources["PhoneTextNormalStyle"];
                     g.Children.Add(t);
-                    addEventsToGrid(events[(int)((counter - DateTime.Today).TotalDays) + 730], g, 6 + i2 * (68 + 4.0 / 7.0), yLoc + (rowIndex * (400.0 / 6.0)));
+                    addEventsToGrid(events[(int)((counter - DateTime.Today).TotalDays) + 730], g, 6 + column * (68 + 4.0 / 7.0), yLoc + (rowIndex * (400.0 / 6.0)));
                     nextMonthDays.Add(g);
                     nextMonthDays[nextMonthDays.Count - 1].Tap += nextMonthDays_Tap;
                     calendarNext.Children.Add(nextMonthDays[nextMonthDays.Count - 1]);
@@ -390,10 +390,10 @@ namespace Interfaces
             }
             // If the month ended mid-row, go back to that row so the next month's first days fill
             // its remaining columns.
-            if (i2 != 7) rowIndex--;
+            if (column != 7) rowIndex--;
 
             //Partial week after the month is finished
-            for (int i = i2; i < 7; i++)
+            for (int i = column; i < 7; i++)
             {
                 Grid g = new Grid();
                 TextBlock t = new TextBlock
@@ -410,7 +410,7 @@ namespace Interfaces
                 counter = counter.AddDays(1);
             }
             // Undoes the step back, so rowIndex again points at the first empty row.
-            if (i2 != 7) rowIndex++;
+            if (column != 7) rowIndex++;
 
             // Pads with one extra row of next-month days when fewer rows were used. Only a single
             // row is ever added here.
